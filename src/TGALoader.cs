@@ -1,0 +1,97 @@
+using UnityEngine;
+using System;
+using System.IO;
+
+/// <summary>
+/// Reads uncompressed 24- or 32-bit TGA data only; width and height come from the header, and pixel
+/// rows are taken in file order.
+/// </summary>
+public static class TGALoader
+{
+
+    /// <summary>
+    /// Holds the bit depth of the most recent load, shared by all callers.
+    /// </summary>
+    public static int lastBitDepth;
+
+    /// <summary>
+    /// Loads a Truevision TGA file from disk
+    /// </summary>
+    /// <param name="fileName">The file to load</param>
+    /// <returns>The loaded Texture2d</returns>
+    public static Texture2D LoadTGA(string fileName)
+    {
+        using (var imageFile = System.IO.File.OpenRead(fileName))
+        {
+            return LoadTGA(imageFile);
+        }
+    }
+
+    /// <summary>
+    /// Loads a Truevision TGA file from a stream
+    /// </summary>
+    /// <param name="TGAStream">The stream to read from</param>
+    /// <returns>The loaded Texture2d</returns>
+    public static Texture2D LoadTGA(Stream TGAStream)
+    {
+
+        using (var r = new BinaryReader(TGAStream))
+        {
+            // Skip some header info we don't care about.
+            r.BaseStream.Seek(12, SeekOrigin.Begin);
+
+            // Header bytes 12-15 hold width and height as little-endian 16-bit values, which
+            // BinaryReader reads in the same order.
+            short width = r.ReadInt16();
+            short height = r.ReadInt16();
+            int bitDepth = r.ReadByte();
+            lastBitDepth = bitDepth;
+
+            // Skip a byte of header information we don't care about.
+            r.BaseStream.Seek(1, SeekOrigin.Current);
+
+            Texture2D tex = new Texture2D(width, height);
+            Color32[] pulledColors = new Color32[width * height];
+
+            if (bitDepth == 32)
+            {
+                for (int i = 0; i < width * height; i++)
+                {
+                    byte red = r.ReadByte();
+                    byte green = r.ReadByte();
+                    byte blue = r.ReadByte();
+                    byte alpha = r.ReadByte();
+
+                    // TGA stores pixels as blue, green, red, so the first byte read goes into the
+                    // blue channel.
+                    pulledColors[i] = new Color32(blue, green, red, alpha);
+                }
+            }
+            else if (bitDepth == 24)
+            {
+
+                for (int i = 0; i < width * height; i++)
+                {
+                    byte red = r.ReadByte();
+                    byte green = r.ReadByte();
+                    byte blue = r.ReadByte();
+
+                    pulledColors[i] = new Color32(blue, green, red, 255);
+                }
+            }
+            else
+            {
+                // A depth other than 24 or 32, such as 16 or 8, is rejected here before the
+                // texture is filled.
+                throw new Exception("TGA texture had non 32/24 bit depth.");
+            }
+
+            tex.SetPixels32(pulledColors);
+            tex.Apply();
+
+            return tex;
+        }
+
+
+    }
+}
