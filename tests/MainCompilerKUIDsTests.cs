@@ -1,0 +1,28 @@
+using System.IO;
+using Xunit;
+
+public class MainCompilerKUIDsTests : Scene
+{
+    [Fact]
+    public void ListsTheKuidOfEveryConfigBelowTheFolder()
+    {
+        Write("a/config.txt", "kuid <kuid:111:222>\nusername \"a\"\n");
+        Write("a/b/config.txt", "kuid\t<kuid2:5:6:7>\n");
+
+        var tool = Run<MainCompilerKUIDs>("m_directory=" + D);
+
+        Assert.Equal("<kuid:111:222>\n<kuid2:5:6:7>\n\n", File.ReadAllText(Path.Combine(D, "KUID_Listing.txt")).Replace("\r", ""));
+        Assert.Contains("Processing ...DONE", tool.m_console.text);
+    }
+
+    [Fact]
+    public void AMissingFolderWritesNothing()
+    {
+        string missing = Path.Combine(D, "missing");
+
+        var tool = Run<MainCompilerKUIDs>("m_directory=" + missing);
+
+        Assert.Contains("Directory doesn't exist", tool.m_console.text);
+        Assert.Empty(Directory.GetFileSystemEntries(D));
+    }
+}
