@@ -85,7 +85,7 @@ public class MainCompilerCreateTextures : MonoBehaviour
 		if (!m_compiling) {
 			m_compiling = true;
 			
-			StartCoroutine (ProcessCompile ());
+			StartCoroutine ("ProcessCompile");
 		}
 	}
 	

@@ -58,7 +58,7 @@ public class MainCompilerDel : MonoBehaviour
 		if (!m_compiling) {
 			m_compiling = true;
 			
-			StartCoroutine (ProcessCompile ());
+			StartCoroutine ("ProcessCompile");
 		}
 	}
 	

@@ -110,7 +110,7 @@ public class MainCompilerGenerateCDPInstallListFromDir : MonoBehaviour
 			}
 
 			m_compiling 		= true;
-			StartCoroutine( ProcessCompile() );
+			StartCoroutine( "ProcessCompile" );
 		}
 	}
 

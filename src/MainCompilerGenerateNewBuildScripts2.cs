@@ -117,7 +117,7 @@ public class MainCompilerGenerateNewBuildScripts2 : MonoBehaviour
 			}
 
 			m_compiling = true;
-			StartCoroutine(ProcessCompile());
+			StartCoroutine("ProcessCompile");
 		}
 	}
 

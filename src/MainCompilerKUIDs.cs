@@ -71,7 +71,7 @@ public class MainCompilerKUIDs : MonoBehaviour
         if (!m_compiling)
         {
             m_compiling = true;
-            StartCoroutine(ProcessCompile());
+            StartCoroutine("ProcessCompile");
         }
     }
 

@@ -78,7 +78,7 @@ public class MainCompilerKUIDsFromTwoLists : MonoBehaviour
         if (!m_compiling)
         {
             m_compiling = true;
-            StartCoroutine(ProcessCompile());
+            StartCoroutine("ProcessCompile");
         }
     }
 

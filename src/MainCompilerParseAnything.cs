@@ -98,7 +98,7 @@ public class MainCompilerParseAnything : MonoBehaviour
 				Directory.CreateDirectory(m_outputDir);
 
 			m_compiling	= true;
-			StartCoroutine(ProcessCompile());
+			StartCoroutine("ProcessCompile");
 		}
 	}
 

@@ -84,7 +84,7 @@ public class MainCompilerThumbnails : MonoBehaviour
 		if(!m_compiling)
 		{
 			m_compiling	= true;
-			StartCoroutine(ProcessCompile());
+			StartCoroutine("ProcessCompile");
 		}
 	}
 

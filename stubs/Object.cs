@@ -180,6 +180,13 @@ namespace UnityEngine
             return Run(new Coroutine { m_owner = this, m_routine = a_routine });
         }
 
+        /// <summary>Starts the coroutine method of that name; StopCoroutine(string) can stop it.</summary>
+        public Coroutine StartCoroutine(string a_methodName)
+        {
+            var method = GetType().GetMethod(a_methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+            return Run(new Coroutine { m_owner = this, m_name = a_methodName, m_routine = (IEnumerator)method.Invoke(this, null) });
+        }
+
         public void StopCoroutine(string a_methodName)
         {
             s_coroutines.RemoveAll(c => c.m_owner == this && c.m_name == a_methodName);

@@ -1,4 +1,5 @@
 using System.IO;
+using UnityEngine;
 using Xunit;
 
 public class MainCompilerKUIDsTests : Scene
@@ -24,5 +25,27 @@ public class MainCompilerKUIDsTests : Scene
 
         Assert.Contains("Directory doesn't exist", tool.m_console.text);
         Assert.Empty(Directory.GetFileSystemEntries(D));
+    }
+
+    [Fact]
+    public void StopEndsTheRunBeforeItWrites()
+    {
+        Write("a/config.txt", "kuid <kuid:111:222>\n");
+
+        var tool = Run<MainCompilerKUIDs>("m_directory=" + D, "click=m_btnComplie", "send=Stop");
+
+        Assert.Contains("Processing ...STOPPED", tool.m_console.text);
+        Assert.False(File.Exists(Path.Combine(D, "KUID_Listing.txt")));
+    }
+
+    [Fact]
+    public void QuitEndsTheRunAtOnce()
+    {
+        Write("a/config.txt", "kuid <kuid:111:222>\n");
+
+        Run<MainCompilerKUIDs>("m_directory=" + D, "click=m_btnComplie", "send=Quit");
+
+        Assert.Equal(0.0f, Time.time);
+        Assert.False(File.Exists(Path.Combine(D, "KUID_Listing.txt")));
     }
 }
