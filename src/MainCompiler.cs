@@ -141,9 +141,7 @@ public class MainCompiler : MonoBehaviour
 						{
 							WriteToConsole("FILE: " + file);
 							
-							// With no backslash in the path, LastIndexOf returns -1 and the whole
-							// path is kept.
-							string str01 = file.Substring(file.LastIndexOf("\\") + 1);
+							string str01 = file.Substring(file.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 							// This drops the last four characters whatever they are, e.g.
 							// "oak_bark.tga" becomes "oak_bark", then "oak_bark.texture.txt".
 							string str02 = str01.Substring(0, str01.Length - 4);//Remove .tga

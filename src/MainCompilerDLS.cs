@@ -397,8 +397,8 @@ public class MainCompilerDLS : MonoBehaviour
 					if (m_debug)
 						print ("filename: " + filename);
 					
-					// Assumes backslash separators; the parent path is computed but not used.
-					int indexOf = filename.LastIndexOf("\\");
+					// The parent path is computed but not used.
+					int indexOf = filename.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 					string parentDir = filename.Substring (0, indexOf);
 					
 					// "<kuid:1:2>" becomes "kuid_1_2.jpg", a name without characters invalid in

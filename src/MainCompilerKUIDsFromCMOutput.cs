@@ -171,7 +171,7 @@ public class MainCompilerKUIDsFromCMOutput : MonoBehaviour
                             // joined lowercased into one entry.
                             while(findKuid)
                             {
-                                if (line.Length > 1)
+                                if (line.Length > 0)
                                 {                                        
                                     if (line[0].ToString().ToLower().Contains("<"))
                                     {                                            

@@ -202,7 +202,7 @@ public class MainCompilerKUIDsFromTwoLists : MonoBehaviour
                             {
                                 // Every bracketed segment on the line is joined into one string,
                                 // so "<a><b>" yields "<a><b>".
-                                if (line.Length > 1)
+                                if (line.Length > 0)
                                 {                                        
                                     if (line[0].ToString().ToLower().Contains("<"))
                                     {                                            
@@ -277,7 +277,7 @@ public class MainCompilerKUIDsFromTwoLists : MonoBehaviour
 
                             while(findKuid)
                             {
-                                if (line.Length > 1)
+                                if (line.Length > 0)
                                 {                                        
                                     if (line[0].ToString().ToLower().Contains("<"))
                                     {                                            
