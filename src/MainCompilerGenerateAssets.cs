@@ -3045,7 +3045,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 		if (filename.ToLower().Contains(@"config.txt"))
 		{
 			string filenameExcludeExt = filename.Substring(0, filename.LastIndexOf("."));
-			filenameExcludeExt = filenameExcludeExt.Substring(filenameExcludeExt.LastIndexOf(@"\") + 1);
+			filenameExcludeExt = filenameExcludeExt.Substring(filenameExcludeExt.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 
 			if (m_debug)
 			{
@@ -3458,6 +3458,11 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 											output += "\n";
 										}
 
+										if (reader.EndOfStream)
+										{
+											goOn = false;
+										}
+
 										if (goOn)
 										{
 											stringRead = reader.ReadLine();
@@ -3466,10 +3471,6 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 
 											stringReadNoSpace = stringRead.Replace(" ", string.Empty);
 											stringReadNoSpace = stringReadNoSpace.Replace("\t", string.Empty);
-											if (reader.EndOfStream)
-											{
-												goOn = false;
-											}
 										}
 									}
 								}
@@ -4217,7 +4218,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 				print("parsing DIR count: " + Directory.GetFiles(dir).Length);
 			}
 
-			string dirCull = dir.Substring(dir.LastIndexOf('\\') + 1, (dir.Length - (dir.LastIndexOf('\\') + 1)));
+			string dirCull = dir.Substring(dir.LastIndexOf(Path.DirectorySeparatorChar) + 1, (dir.Length - (dir.LastIndexOf(Path.DirectorySeparatorChar) + 1)));
 			allKuids.Add(dirCull);
 
 			// kuid
@@ -4264,7 +4265,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 				print("parsing DIR count: " + Directory.GetFiles(dir).Length);
 			}
 
-			string dirCull = dir.Substring(dir.LastIndexOf('\\') + 1, (dir.Length - (dir.LastIndexOf('\\') + 1)));
+			string dirCull = dir.Substring(dir.LastIndexOf(Path.DirectorySeparatorChar) + 1, (dir.Length - (dir.LastIndexOf(Path.DirectorySeparatorChar) + 1)));
 			if (!dirCull.ToLower().Contains("kuid2") && dirCull.ToLower().Contains("kuid"))
 			{
 				for (int d = 0; d < allOriginalDirs.Count; d++)
@@ -4301,7 +4302,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 				print("parsing DIR count: " + Directory.GetFiles(dir).Length);
 			}
 
-			string dirCull = dir.Substring(dir.LastIndexOf('\\') + 1, (dir.Length - (dir.LastIndexOf('\\') + 1)));
+			string dirCull = dir.Substring(dir.LastIndexOf(Path.DirectorySeparatorChar) + 1, (dir.Length - (dir.LastIndexOf(Path.DirectorySeparatorChar) + 1)));
 
 			// kuid
 			// remove the kuid keyword inside the string
@@ -4384,7 +4385,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 				print("parsing DIR count: " + Directory.GetFiles(dir).Length);
 			}
 
-			string dirCull = dir.Substring(dir.LastIndexOf('\\') + 1, (dir.Length - (dir.LastIndexOf('\\') + 1)));
+			string dirCull = dir.Substring(dir.LastIndexOf(Path.DirectorySeparatorChar) + 1, (dir.Length - (dir.LastIndexOf(Path.DirectorySeparatorChar) + 1)));
 			allKuids.Add(dirCull);
 
 			// kuid
@@ -4435,7 +4436,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 				print("parsing DIR count: " + Directory.GetFiles(dir).Length);
 			}
 
-			string dirCull = dir.Substring(dir.LastIndexOf('\\') + 1, (dir.Length - (dir.LastIndexOf('\\') + 1)));
+			string dirCull = dir.Substring(dir.LastIndexOf(Path.DirectorySeparatorChar) + 1, (dir.Length - (dir.LastIndexOf(Path.DirectorySeparatorChar) + 1)));
 			if (!dirCull.ToLower().Contains("kuid2") && dirCull.ToLower().Contains("kuid"))
 			{
 				int d = 0;
@@ -4481,7 +4482,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 				print("parsing DIR count: " + Directory.GetFiles(dir).Length);
 			}
 
-			string dirCull = dir.Substring(dir.LastIndexOf('\\') + 1, (dir.Length - (dir.LastIndexOf('\\') + 1)));
+			string dirCull = dir.Substring(dir.LastIndexOf(Path.DirectorySeparatorChar) + 1, (dir.Length - (dir.LastIndexOf(Path.DirectorySeparatorChar) + 1)));
 
 			// kuid
 			// remove the kuid keyword inside the string
@@ -4604,7 +4605,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 
 		foreach (string filename in Directory.GetFiles(a_dir))
 		{
-			string filenameExcDir = filename.Substring(filename.LastIndexOf('\\') + 1, (filename.Length - (filename.LastIndexOf('\\') + 1)));
+			string filenameExcDir = filename.Substring(filename.LastIndexOf(Path.DirectorySeparatorChar) + 1, (filename.Length - (filename.LastIndexOf(Path.DirectorySeparatorChar) + 1)));
 
 			if (!filenameExcDir.ToLower().Contains(".fbx") && !filenameExcDir.ToLower().Contains(".im"))
 			{
@@ -4640,7 +4641,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 		string tempOutput = string.Empty;
 		for (int aStrIndex = 0; aStrIndex < folderAStr.Count; aStrIndex++)
 		{
-			string tempParsedStr = folderAStr[aStrIndex].Substring(folderAStr[aStrIndex].LastIndexOf('\\') + 1, (folderAStr[aStrIndex].Length - (folderAStr[aStrIndex].LastIndexOf('\\') + 1)));
+			string tempParsedStr = folderAStr[aStrIndex].Substring(folderAStr[aStrIndex].LastIndexOf(Path.DirectorySeparatorChar) + 1, (folderAStr[aStrIndex].Length - (folderAStr[aStrIndex].LastIndexOf(Path.DirectorySeparatorChar) + 1)));
 			WriteToConsole("copy: " + folderAStr[aStrIndex] + " to: " + outputDir2 + tempParsedStr, false, true);
 			if (!m_isPreview)
 			{
@@ -4659,7 +4660,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 
 		for (int bStrIndex = 0; bStrIndex < folderBStr.Count; bStrIndex++)
 		{
-			string tempParsedStr = folderBStr[bStrIndex].Substring(folderBStr[bStrIndex].LastIndexOf('\\') + 1, (folderBStr[bStrIndex].Length - (folderBStr[bStrIndex].LastIndexOf('\\') + 1)));
+			string tempParsedStr = folderBStr[bStrIndex].Substring(folderBStr[bStrIndex].LastIndexOf(Path.DirectorySeparatorChar) + 1, (folderBStr[bStrIndex].Length - (folderBStr[bStrIndex].LastIndexOf(Path.DirectorySeparatorChar) + 1)));
 			WriteToConsole("copy: " + folderBStr[bStrIndex] + " to: " + outputDir2 + tempParsedStr, false, true);
 			if (!m_isPreview)
 			{
