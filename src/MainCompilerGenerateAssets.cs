@@ -644,13 +644,13 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 				return;
 			}
 
-			// The first part is everything between the first and the last colon, and the second
-			// part is what follows the last colon without the closing '>'. For example,
-			// "<kuid:12345:777>" gives "12345" and "777".
+			// The first part is the number after the first colon, and the second part is the
+			// number after the second colon, up to the next colon or the closing '>'. For example,
+			// "<kuid:12345:777>" and "<kuid2:12345:777:3>" both give "12345" and "777".
 			int index1 = m_kuidStr.IndexOf(':');
-			int index2 = m_kuidStr.LastIndexOf(':');
+			int index2 = m_kuidStr.IndexOf(':', index1 + 1);
 			m_kuidPart1 = m_kuidStr.Substring(index1 + 1, index2 - (index1 + 1));
-			m_kuidPart2 = m_kuidStr.Substring(index2 + 1, m_kuidStr.Length - (index2 + 2));
+			m_kuidPart2 = m_kuidStr.Substring(index2 + 1, m_kuidStr.IndexOfAny(new char[] { ':', '>' }, index2 + 1) - (index2 + 1));
 			
 			// Throws if the tail is not numeric, which ends the click handler before any
 			// processing starts.
@@ -846,7 +846,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 
 				foreach (string filename in Directory.GetFiles(a_dir))
 				{
-					string filenameExcDir = filename.Substring(filename.LastIndexOf(@"\") + 1);
+					string filenameExcDir = filename.Substring(filename.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 					allFilesInDir.Add(filenameExcDir);
 					WriteToConsole("File found in directory: " + filenameExcDir, false, true);
 				}
@@ -875,7 +875,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 
 					foreach (string filename in Directory.GetFiles(dir))
 					{
-						string filenameExcDir = filename.Substring(filename.LastIndexOf(@"\") + 1);
+						string filenameExcDir = filename.Substring(filename.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 						allFilesInDir.Add(filenameExcDir);
 						WriteToConsole("File found in directory: " + filenameExcDir, false, true);
 					}
@@ -923,7 +923,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 
 				foreach (string filename in Directory.GetFiles(a_dir))
 				{
-					string filenameExcDir = filename.Substring(filename.LastIndexOf(@"\") + 1);
+					string filenameExcDir = filename.Substring(filename.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 					allFilesInDir.Add(filenameExcDir);
 					WriteToConsole("File found in directory: " + filenameExcDir, false, true);
 				}
@@ -943,7 +943,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 
 					foreach (string filename in Directory.GetFiles(dir))
 					{
-						string filenameExcDir = filename.Substring(filename.LastIndexOf(@"\") + 1);
+						string filenameExcDir = filename.Substring(filename.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 						allFilesInDir.Add(filenameExcDir);
 						WriteToConsole("File found in directory: " + filenameExcDir, false, true);
 					}
@@ -1829,7 +1829,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 				KuidListingObj kuidListing = new KuidListingObj();
 
 				string filenameExcludeExt = filename.Substring(0, filename.LastIndexOf("."));
-				filenameExcludeExt = filenameExcludeExt.Substring(filenameExcludeExt.LastIndexOf(@"\") + 1);
+				filenameExcludeExt = filenameExcludeExt.Substring(filenameExcludeExt.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 
 				string filenameExcludeIDAndLODStr = filenameExcludeExt;
 				// Drops the last two characters, "0n", so the stem matches every LOD. For example,
@@ -2198,7 +2198,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 
 		foreach (string filename in Directory.GetFiles(dir))
 		{
-			string filenameExcDir = filename.Substring(filename.LastIndexOf(@"\") + 1);
+			string filenameExcDir = filename.Substring(filename.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 			filenamesDir.Add(filenameExcDir);
 
 			WriteToConsole("File found in directory: " + filenameExcDir, false, true);
@@ -2217,7 +2217,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 			{
 				// Prefixes the subfolder path relative to the root, so the mesh path in the config
 				// resolves from the asset root. For example, "root\sub\a.fbx" becomes "sub\a.fbx".
-				string filenameExcDir = dirName.Substring(dir.Length + 1) + @"\" + filename.Substring(filename.LastIndexOf(@"\") + 1);
+				string filenameExcDir = dirName.Substring(dir.Length + 1) + @"\" + filename.Substring(filename.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 				filenamesDir.Add(filenameExcDir);
 
 				WriteToConsole("File found in directory: " + filenameExcDir, false, true);
@@ -2553,7 +2553,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 			bool generateFile = false;
 
 			string filenameExcludeExt = filename.Substring(0, filename.LastIndexOf("."));
-			filenameExcludeExt = filenameExcludeExt.Substring(filenameExcludeExt.LastIndexOf(@"\") + 1);
+			filenameExcludeExt = filenameExcludeExt.Substring(filenameExcludeExt.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 
 			if (filenameExcludeExt.ToLower().Contains("lod"))
 			{
@@ -2881,7 +2881,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 		if (!string.IsNullOrEmpty(extension))
 		{
 			string filenameExcludeExt = filename.Substring(0, filename.LastIndexOf("."));
-			filenameExcludeExt = filenameExcludeExt.Substring(filenameExcludeExt.LastIndexOf(@"\") + 1);
+			filenameExcludeExt = filenameExcludeExt.Substring(filenameExcludeExt.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 
 			if (m_debug)
 			{
