@@ -322,8 +322,8 @@ public class MainCompilerGenerateFenratoKuidListings : MonoBehaviour
                 WriteToConsole("Finished parsing " + file);
                 WriteToConsole("Writing kuids to new kuid listing file " + file);
 
-                // File name after the last backslash, e.g. "C:\\a\\b\\list.txt" gives "list.txt".
-                int indexLastSlash = file.LastIndexOf("\\");
+                // File name after the last separator, e.g. "C:\\a\\b\\list.txt" gives "list.txt".
+                int indexLastSlash = file.LastIndexOf(Path.DirectorySeparatorChar);
                 string end = file.Substring(indexLastSlash + 1, file.Length - (indexLastSlash + 1));
 
                 m_exportAllTXTOuput = string.Empty;

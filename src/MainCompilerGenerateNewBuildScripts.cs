@@ -215,7 +215,7 @@ public class MainCompilerGenerateNewBuildScripts : MonoBehaviour
 					// READ .TXT FILE PROCESS LINE BY LINE
 					// =============
 
-					int lastIndex = filename.LastIndexOf("\\");
+					int lastIndex = filename.LastIndexOf(Path.DirectorySeparatorChar);
 					// "C:\x\pack.txt" gives "pack", and the output name becomes
 					// "export-dlc-pack.txt".
 					string filenameRef = filename.Substring (lastIndex+1, filename.Length - (lastIndex+1));
@@ -366,7 +366,7 @@ public class MainCompilerGenerateNewBuildScripts : MonoBehaviour
 
 			foreach (string filename in System.IO.Directory.GetDirectories(dir))
 			{
-				int lastIndex = filename.LastIndexOf("\\");
+				int lastIndex = filename.LastIndexOf(Path.DirectorySeparatorChar);
 				string dirName = filename.Substring (lastIndex+1, filename.Length - (lastIndex+1));
 
 				// Like the export list, this field is never cleared between runs.

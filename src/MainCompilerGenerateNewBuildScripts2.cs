@@ -192,6 +192,7 @@ public class MainCompilerGenerateNewBuildScripts2 : MonoBehaviour
 				if (filename.ToLower().Contains (".txt") || filename.ToLower().Contains (".rtf"))
 				{
 					StreamReader sr = new StreamReader(filename);
+					sr.Close();
 
 					sr = new StreamReader(filename);
 
@@ -232,11 +233,12 @@ public class MainCompilerGenerateNewBuildScripts2 : MonoBehaviour
 
 						yield return null;
 					}
+					sr.Close();
 
 					WriteToConsole("Finished parsing " + filename);
 					WriteToConsole("Writing new build script for " + filename);
 
-					int lastIndex = filename.LastIndexOf("\\");
+					int lastIndex = filename.LastIndexOf(Path.DirectorySeparatorChar);
 					string filenameRef = filename.Substring (lastIndex+1, filename.Length - (lastIndex+1));
 
 					// Keeps the original file name, so writing into the output folder overwrites
@@ -253,7 +255,7 @@ public class MainCompilerGenerateNewBuildScripts2 : MonoBehaviour
 				else if (filename.ToLower().Contains (".tzarc"))
 				{
 					outputKuidListing += "<";
-					int index = filename.LastIndexOf("\\");
+					int index = filename.LastIndexOf(Path.DirectorySeparatorChar);
 					string filenameRef = filename.Substring (index+1, filename.Length - (index+1));
 					// "1 2.tzarc" becomes "<1:2>,"; every space turns into a colon and each entry
 					// ends with a comma, the last one included.

@@ -1,0 +1,22 @@
+using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
+
+public class MainCompilerGenerateCDPInstallListFromDirTests : Scene
+{
+    [Fact]
+    public void WritesASideloadLinePerCdpInTheFolderAndItsDirectSubfolders()
+    {
+        string root = Write("root.cdp", "");
+        string sub = Write("sub/a.CDP", "");
+        Write("sub/deeper/b.cdp", "");
+        Write("sub/notes.txt", "");
+
+        Run<MainCompilerGenerateCDPInstallListFromDir>("m_debug=false", "m_directorySource=" + D, "m_toggleOne=true");
+
+        string script = File.ReadAllText(Path.Combine(D, "output", "script.txt"));
+        Assert.Contains("install-package -sideload \"" + sub + "\"\r", script);
+        Assert.EndsWith("install-package -sideload \"" + root + "\"\r\n", script);
+        Assert.Equal(2, Regex.Matches(script, "install-package").Count);
+    }
+}

@@ -1,0 +1,25 @@
+using System.IO;
+using Xunit;
+
+public class MainCompilerGenerateNewBuildScriptsTests : Scene
+{
+    [Fact]
+    public void WritesAnExportScriptPerBuildScriptThenExportAllAndTheInstallScript()
+    {
+        Write("scripts/pack.txt", "set featuredassets list <kuid:1:2>\nasync export-package DLC42 desktop $(featuredassets) $(env:BUILDNUMBER)\nother line\n");
+        Directory.CreateDirectory(Path.Combine(D, "content", "a", "pkg1"));
+        Directory.CreateDirectory(Path.Combine(D, "content", "b", "pkg2"));
+
+        Run<MainCompilerGenerateNewBuildScripts>("m_debug=false", "m_directorySource=" + D, "m_directoryContent=" + Path.Combine(D, "content"));
+
+        string output = Path.Combine(D, "output");
+        string script = File.ReadAllText(Path.Combine(output, "export-dlc-pack.txt"));
+        Assert.Contains("time \"Export: pack\"\n\nlocaldelete \"$(dir:packages)/DLC42\"", script);
+        Assert.Contains("\nasync export-package DLC42 desktop;stripsource $(ed:dependencies) 12345\n\ntime \"End: pack\"", script);
+        Assert.DoesNotContain("other line", script);
+        Assert.Contains("async @export-dlc-pack.txt\n", File.ReadAllText(Path.Combine(output, "export-all.txt")));
+        string install = File.ReadAllText(Path.Combine(output, "install-tane-deluxe.txt"));
+        Assert.Contains("async installfrompath -original -keyword \"$(dir:builtin)/../../../../../../../../../included-content/pkg1\"\n", install);
+        Assert.Contains("/included-content/pkg2\"\n", install);
+    }
+}
