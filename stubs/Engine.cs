@@ -94,7 +94,6 @@ namespace UnityEngine
                 {
                     var tex = new Texture2D(2, 2);
                     tex.LoadImage(File.ReadAllBytes(file));
-                    tex.name = Path.GetFileName(a_path);
                     return tex;
                 }
             }

@@ -51,11 +51,8 @@ namespace UnityEngine
         /// <summary>Every GameObject of the running scene, so that the next scene can clear it.</summary>
         internal static readonly List<GameObject> s_scene = new List<GameObject>();
         internal readonly List<Component> m_components = new List<Component>();
-        bool m_active = true;
 
         public Transform transform { get; private set; }
-        public GameObject gameObject { get { return this; } }
-        public bool activeSelf { get { return m_active; } }
 
         public GameObject(string a_name = "New Game Object", params Type[] a_components)
         {
@@ -96,7 +93,8 @@ namespace UnityEngine
             return null;
         }
 
-        public void SetActive(bool a_value) { m_active = a_value; }
+        /// <summary>Shows or hides the object on screen; no script reads it back, so nothing is kept.</summary>
+        public void SetActive(bool a_value) { }
 
         /// <summary>Destroys every object of the previous scene, as loading a new scene does.</summary>
         internal static void ClearScene()

@@ -21,7 +21,6 @@ namespace UnityEngine
         }
 
         public void SetPixels32(Color32[] a_colors) { m_pixels = (Color32[])a_colors.Clone(); }
-        public Color32[] GetPixels32() { return (Color32[])m_pixels.Clone(); }
         public void Apply() { }
 
         /// <summary>Replaces size and pixels with the decoded image (JPEG, PNG, TGA, BMP ...).</summary>
