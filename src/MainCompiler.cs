@@ -76,7 +76,7 @@ public class MainCompiler : MonoBehaviour
 		if(!m_compiling)
 		{
 			m_compiling = true;
-			StartCoroutine("ProcessCompile");
+			StartCoroutine(ProcessCompile());
 		}
 	}
 
@@ -186,7 +186,7 @@ public class MainCompiler : MonoBehaviour
     
 	void Stop()
 	{
-		StopCoroutine("ProcessCompile");
+		StopAllCoroutines();
 		WriteToConsole("Compiling ...STOPPED");
 	}
 

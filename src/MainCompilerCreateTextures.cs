@@ -85,7 +85,7 @@ public class MainCompilerCreateTextures : MonoBehaviour
 		if (!m_compiling) {
 			m_compiling = true;
 			
-			StartCoroutine ("ProcessCompile");
+			StartCoroutine (ProcessCompile ());
 		}
 	}
 	
@@ -199,7 +199,7 @@ public class MainCompilerCreateTextures : MonoBehaviour
 	
 	void Stop ()
 	{
-		StopCoroutine ("ProcessCompile");
+		StopAllCoroutines ();
 		WriteToConsole ("Processing ...STOPPED");
 	}
 	

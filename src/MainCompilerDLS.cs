@@ -70,7 +70,7 @@ public class MainCompilerDLS : MonoBehaviour
 		if (!m_compiling) {
 			m_compiling = true;
 			
-			StartCoroutine ("ProcessCompile");
+			StartCoroutine (ProcessCompile ());
 		}
 	}
 	
@@ -430,7 +430,7 @@ public class MainCompilerDLS : MonoBehaviour
 	
 	void Stop ()
 	{
-		StopCoroutine ("ProcessCompile");
+		StopAllCoroutines ();
 		WriteToConsole ("Processing ...STOPPED");
 	}
 	

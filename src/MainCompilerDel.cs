@@ -58,7 +58,7 @@ public class MainCompilerDel : MonoBehaviour
 		if (!m_compiling) {
 			m_compiling = true;
 			
-			StartCoroutine ("ProcessCompile");
+			StartCoroutine (ProcessCompile ());
 		}
 	}
 	
@@ -128,7 +128,7 @@ public class MainCompilerDel : MonoBehaviour
 	
 	void Stop ()
 	{
-		StopCoroutine ("ProcessCompile");
+		StopAllCoroutines ();
 		WriteToConsole ("Processing ...STOPPED");
 	}
 	

@@ -690,7 +690,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 		// Set just before the coroutine starts. Update spins the loading icon while this flag is
 		// true.
 		m_compiling = true;
-		StartCoroutine("ProcessCompile");
+		StartCoroutine(ProcessCompile());
 	}
 
 	void Update()
@@ -5015,7 +5015,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 	#region processing utilities
 	void Stop()
 	{
-		StopCoroutine("ProcessCompile");
+		StopAllCoroutines();
 		WriteToConsole("Processing ...STOPPED", false, true);
 	}
 

@@ -110,7 +110,7 @@ public class MainCompilerGenerateCDPInstallListFromDir : MonoBehaviour
 			}
 
 			m_compiling 		= true;
-			StartCoroutine( "ProcessCompile" );
+			StartCoroutine( ProcessCompile() );
 		}
 	}
 
@@ -248,7 +248,7 @@ public class MainCompilerGenerateCDPInstallListFromDir : MonoBehaviour
 
 	private void Stop()
 	{
-		StopCoroutine( "ProcessCompile" );
+		StopAllCoroutines();
 		WriteToConsole( "Processing ...STOPPED" );
 	}
 

@@ -96,7 +96,7 @@ public class MainCompilerGenerateFenratoKuidListings : MonoBehaviour
             m_isCombined.enabled = false;
     
             m_compiling = true;
-            StartCoroutine("ProcessCompile");
+            StartCoroutine(ProcessCompile());
 
         }
     }
@@ -469,7 +469,7 @@ public class MainCompilerGenerateFenratoKuidListings : MonoBehaviour
 
     void Stop()
     {
-        base.StopCoroutine("ProcessCompile");
+        base.StopAllCoroutines();
         WriteToConsole("Processing ...STOPPED");
     }
 

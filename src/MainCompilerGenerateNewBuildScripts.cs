@@ -134,7 +134,7 @@ public class MainCompilerGenerateNewBuildScripts : MonoBehaviour
 			// Set before the coroutine starts so a second click is ignored until ProcessCompile
 			// finishes.
 			m_compiling = true;
-			StartCoroutine("ProcessCompile");
+			StartCoroutine(ProcessCompile());
 		}
 	}
 
@@ -399,8 +399,7 @@ public class MainCompilerGenerateNewBuildScripts : MonoBehaviour
 
 	private void Stop()
 	{
-		// Compile starts ProcessCompile by name, so stopping it by name ends it.
-		StopCoroutine ("ProcessCompile");
+		StopAllCoroutines ();
 
 		WriteToConsole("Processing ...STOPPED");
 	}

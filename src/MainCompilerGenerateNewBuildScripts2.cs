@@ -117,7 +117,7 @@ public class MainCompilerGenerateNewBuildScripts2 : MonoBehaviour
 			}
 
 			m_compiling = true;
-			StartCoroutine("ProcessCompile");
+			StartCoroutine(ProcessCompile());
 		}
 	}
 
@@ -303,7 +303,7 @@ public class MainCompilerGenerateNewBuildScripts2 : MonoBehaviour
 
 	private void Stop()
 	{
-		StopCoroutine ("ProcessCompile");
+		StopAllCoroutines ();
 
 		WriteToConsole("Processing ...STOPPED");
 	}

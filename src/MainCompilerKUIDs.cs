@@ -71,7 +71,7 @@ public class MainCompilerKUIDs : MonoBehaviour
         if (!m_compiling)
         {
             m_compiling = true;
-            StartCoroutine("ProcessCompile");
+            StartCoroutine(ProcessCompile());
         }
     }
 
@@ -225,7 +225,7 @@ public class MainCompilerKUIDs : MonoBehaviour
 
     void Stop()
     {
-        base.StopCoroutine("ProcessCompile");
+        base.StopAllCoroutines();
         WriteToConsole("Processing ...STOPPED");
     }
 

@@ -72,7 +72,7 @@ public class MainCompilerKUIDsFromCMOutput : MonoBehaviour
         if (!m_compiling)
         {
             m_compiling = true;
-            StartCoroutine("ProcessCompile");
+            StartCoroutine(ProcessCompile());
         }
     }
 
@@ -225,7 +225,7 @@ public class MainCompilerKUIDsFromCMOutput : MonoBehaviour
 
     void Stop()
     {
-        StopCoroutine("ProcessCompile");
+        StopAllCoroutines();
         WriteToConsole("Processing ...STOPPED");
     }
 

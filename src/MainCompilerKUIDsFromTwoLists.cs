@@ -78,7 +78,7 @@ public class MainCompilerKUIDsFromTwoLists : MonoBehaviour
         if (!m_compiling)
         {
             m_compiling = true;
-            StartCoroutine("ProcessCompile");
+            StartCoroutine(ProcessCompile());
         }
     }
 
@@ -367,7 +367,7 @@ public class MainCompilerKUIDsFromTwoLists : MonoBehaviour
 
     void Stop()
     {
-        StopCoroutine("ProcessCompile");
+        StopAllCoroutines();
         WriteToConsole("Processing ...STOPPED");
     }
 

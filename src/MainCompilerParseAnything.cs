@@ -98,7 +98,7 @@ public class MainCompilerParseAnything : MonoBehaviour
 				Directory.CreateDirectory(m_outputDir);
 
 			m_compiling	= true;
-			StartCoroutine("ProcessCompile");
+			StartCoroutine(ProcessCompile());
 		}
 	}
 
@@ -356,7 +356,7 @@ public class MainCompilerParseAnything : MonoBehaviour
 
 	void Stop()
 	{
-		StopCoroutine("ProcessCompile");
+		StopAllCoroutines();
 		WriteToConsole("Processing ...STOPPED");
 	}
 

@@ -84,7 +84,7 @@ public class MainCompilerThumbnails : MonoBehaviour
 		if(!m_compiling)
 		{
 			m_compiling	= true;
-			StartCoroutine("ProcessCompile");
+			StartCoroutine(ProcessCompile());
 		}
 	}
 
@@ -294,7 +294,7 @@ public class MainCompilerThumbnails : MonoBehaviour
 
 	void Stop()
 	{
-		StopCoroutine("ProcessCompile");
+		StopAllCoroutines();
 		WriteToConsole("Processing ...STOPPED");
 	}
 

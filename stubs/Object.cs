@@ -157,7 +157,6 @@ namespace UnityEngine
     public class Coroutine
     {
         internal MonoBehaviour m_owner;
-        internal string m_name;
         internal IEnumerator m_routine;
         internal float m_resumeAt;
         internal int m_resumeFrame;
@@ -178,22 +177,10 @@ namespace UnityEngine
             return Run(new Coroutine { m_owner = this, m_routine = a_routine });
         }
 
-        /// <summary>Starts the coroutine method of that name; StopCoroutine(string) can stop it.</summary>
-        public Coroutine StartCoroutine(string a_methodName)
+        /// <summary>Stops every coroutine that this behaviour started.</summary>
+        public void StopAllCoroutines()
         {
-            var method = FindMethod(this, a_methodName);
-            return Run(new Coroutine { m_owner = this, m_name = a_methodName, m_routine = (IEnumerator)method.Invoke(this, null) });
-        }
-
-        public void StopCoroutine(string a_methodName)
-        {
-            s_coroutines.RemoveAll(c => c.m_owner == this && c.m_name == a_methodName);
-        }
-
-        /// <summary>The parameterless method of that name, public or not, as Unity finds messages.</summary>
-        static MethodInfo FindMethod(MonoBehaviour a_target, string a_methodName)
-        {
-            return a_target.GetType().GetMethod(a_methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+            s_coroutines.RemoveAll(c => c.m_owner == this);
         }
 
         static Coroutine Run(Coroutine a_coroutine)
@@ -230,7 +217,7 @@ namespace UnityEngine
         /// an exception is logged and ends only that call.</summary>
         internal static void SendMessageTo(MonoBehaviour a_target, string a_methodName)
         {
-            var method = FindMethod(a_target, a_methodName);
+            var method = a_target.GetType().GetMethod(a_methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
             if (method == null) return;
             try
             {

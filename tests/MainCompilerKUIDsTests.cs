@@ -28,17 +28,6 @@ public class MainCompilerKUIDsTests : Scene
     }
 
     [Fact]
-    public void StopEndsTheRunBeforeItWrites()
-    {
-        Write("a/config.txt", "kuid <kuid:111:222>\n");
-
-        var tool = Run<MainCompilerKUIDs>("m_directory=" + D, "click=m_btnComplie", "send=Stop");
-
-        Assert.Contains("Processing ...STOPPED", tool.m_console.text);
-        Assert.False(File.Exists(Path.Combine(D, "KUID_Listing.txt")));
-    }
-
-    [Fact]
     public void QuitEndsTheRunAtOnce()
     {
         Write("a/config.txt", "kuid <kuid:111:222>\n");

@@ -20,4 +20,16 @@ public class MainCompilerThumbnailsTests : Scene
         Assert.Equal(240, image.Width);
         Assert.Equal(180, image.Height);
     }
+
+    [Fact]
+    public void StopEndsTheFolderWalkersBeforeTheyWrite()
+    {
+        string config = Write("a/config.txt", "kuid <kuid:1:2>\n");
+
+        var tool = Run<MainCompilerThumbnails>("m_debug=false", "m_directory=" + D, "click=m_btnComplie", "send=Stop");
+
+        Assert.Contains("Processing ...STOPPED", tool.m_console.text);
+        Assert.Equal("kuid <kuid:1:2>\n", File.ReadAllText(config));
+        Assert.False(File.Exists(Path.Combine(D, "a", "thumbnail.jpg")));
+    }
 }
