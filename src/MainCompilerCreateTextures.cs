@@ -177,9 +177,7 @@ public class MainCompilerCreateTextures : MonoBehaviour
 						if (m_debug)
 							print("line: " + br.ReadByte());
 						
-						// Advances 4 while reading one byte, so p moves ahead of the stream; for
-						// an 8-byte file only 2 bytes are read.
-						p += 4;
+						p++;
 						yield return null;
 					}
 				}

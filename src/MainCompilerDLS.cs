@@ -155,7 +155,10 @@ public class MainCompilerDLS : MonoBehaviour
 			string kuid_trainz_build = string.Empty;
 			string kuid_name = string.Empty;
 			
-			foreach (string filename in System.IO.Directory.GetFiles(dir)) {
+			// In name order, as Windows lists them, so config.txt gives the kuid before thumbnail.jpg.
+			string[] fileNames = System.IO.Directory.GetFiles(dir);
+			Array.Sort(fileNames);
+			foreach (string filename in fileNames) {
 				if (m_debug)
 					print ("parsing filename: " + filename);
 

@@ -104,14 +104,12 @@ public class MainCompilerDel : MonoBehaviour
 				
 				foreach (string filename in System.IO.Directory.GetFiles(dir)) {
 					if (!a_previewDeletion) {
-						// Only the path is lower-cased, so search text with capitals never
-						// matches.
-						if (filename.ToLower().Contains(m_searchFor.text)) {
+						if (filename.ToLower().Contains(m_searchFor.text.ToLower())) {
 							WriteToConsole ("FILE DELETED: " + filename);
 							System.IO.File.Delete (filename);
 						}
 					} else {
-						if (filename.ToLower().Contains(m_searchFor.text)) {
+						if (filename.ToLower().Contains(m_searchFor.text.ToLower())) {
 							WriteToConsole ("FILE SHOW: " + filename);
 						}
 					}

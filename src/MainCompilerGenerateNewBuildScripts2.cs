@@ -180,6 +180,9 @@ public class MainCompilerGenerateNewBuildScripts2 : MonoBehaviour
 
 		foreach (string dir in System.IO.Directory.GetDirectories(a_dir))
 		{
+			// The output folder is made below a_dir before the walk; its scripts are not read back.
+			if (Path.GetFileName(dir) == "output")
+				continue;
 			WriteToConsole("DIR: " + dir);
 			foreach (string filename in System.IO.Directory.GetFiles(dir))
 			{

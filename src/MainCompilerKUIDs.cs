@@ -188,11 +188,10 @@ public class MainCompilerKUIDs : MonoBehaviour
                             fileContents = fileContents.Replace(" ", string.Empty);
                             fileContents = fileContents.Replace("\t", string.Empty);
 
-                            if (fileContents.ToLower().Contains("kuid<kuid"))
+                            if (fileContents.ToLower().StartsWith("kuid<kuid"))
                             {
-                                // The first four characters are dropped on the assumption that the
-                                // line begins with "kuid", giving "<kuid:12:34>"; duplicates are
-                                // kept.
+                                // The line begins with "kuid", so dropping the first four
+                                // characters gives "<kuid:12:34>"; duplicates are kept.
                                 string kuid = fileContents.Substring("kuid".Length, fileContents.Length - "kuid".Length);
 
                                 m_kuids += kuid + "\n";

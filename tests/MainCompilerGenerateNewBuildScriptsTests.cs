@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Xunit;
 
 public class MainCompilerGenerateNewBuildScriptsTests : Scene
@@ -10,14 +11,17 @@ public class MainCompilerGenerateNewBuildScriptsTests : Scene
         Directory.CreateDirectory(Path.Combine(D, "content", "a", "pkg1"));
         Directory.CreateDirectory(Path.Combine(D, "content", "b", "pkg2"));
 
-        Run<MainCompilerGenerateNewBuildScripts>("m_debug=false", "m_directorySource=" + D, "m_directoryContent=" + Path.Combine(D, "content"));
+        // The second run finds the first run's output folder below D and leaves it unread.
+        for (int i = 0; i < 2; i++)
+            Run<MainCompilerGenerateNewBuildScripts>("m_debug=false", "m_directorySource=" + D, "m_directoryContent=" + Path.Combine(D, "content"));
 
         string output = Path.Combine(D, "output");
+        Assert.Equal(new[] { "export-all.txt", "export-dlc-pack.txt", "install-tane-deluxe.txt" }, Directory.GetFiles(output).Select(Path.GetFileName).OrderBy(n => n));
         string script = File.ReadAllText(Path.Combine(output, "export-dlc-pack.txt"));
         Assert.Contains("time \"Export: pack\"\n\nlocaldelete \"$(dir:packages)/DLC42\"", script);
         Assert.Contains("\nasync export-package DLC42 desktop;stripsource $(ed:dependencies) 12345\n\ntime \"End: pack\"", script);
         Assert.DoesNotContain("other line", script);
-        Assert.Contains("async @export-dlc-pack.txt\n", File.ReadAllText(Path.Combine(output, "export-all.txt")));
+        Assert.Equal("async @export-dlc-pack.txt\n\n", File.ReadAllText(Path.Combine(output, "export-all.txt")));
         string install = File.ReadAllText(Path.Combine(output, "install-tane-deluxe.txt"));
         Assert.Contains("async installfrompath -original -keyword \"$(dir:builtin)/../../../../../../../../../included-content/pkg1\"\n", install);
         Assert.Contains("/included-content/pkg2\"\n", install);

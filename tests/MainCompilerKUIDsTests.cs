@@ -7,7 +7,7 @@ public class MainCompilerKUIDsTests : Scene
     [Fact]
     public void ListsTheKuidOfEveryConfigBelowTheFolder()
     {
-        Write("a/config.txt", "kuid <kuid:111:222>\nusername \"a\"\n");
+        Write("a/config.txt", "kuid <kuid:111:222>\nmap-kuid <kuid:111:9>\nusername \"a\"\n");
         Write("a/b/config.txt", "kuid\t<kuid2:5:6:7>\n");
 
         var tool = Run<MainCompilerKUIDs>("m_directory=" + D);
