@@ -2217,7 +2217,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 			{
 				// Prefixes the subfolder path relative to the root, so the mesh path in the config
 				// resolves from the asset root. For example, "root\sub\a.fbx" becomes "sub\a.fbx".
-				string filenameExcDir = dirName.Substring(dir.Length + 1) + @"\" + filename.Substring(filename.LastIndexOf(Path.DirectorySeparatorChar) + 1);
+				string filenameExcDir = dirName.Substring(dir.Length).TrimStart('\\', '/') + @"\" + filename.Substring(filename.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 				filenamesDir.Add(filenameExcDir);
 
 				WriteToConsole("File found in directory: " + filenameExcDir, false, true);
@@ -2688,7 +2688,6 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 							WriteToConsole("lodNum " + numOfLODsInt + " has a lodDistance of " + m_lodDistance, false, true);
 							
 							startFadeOut = m_lodDistance;
-							output = output + "\t\t\tfadeOutEndDistance\t\t" + startFadeOut + "\n";
 
 							if (!isClutter)
 							{
@@ -2696,6 +2695,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 							}
 							else
 							{
+								output = output + "\t\t\tfadeOutEndDistance\t\t" + startFadeOut + "\n";
 								generateFile = true;
 							}
 							break;
@@ -2718,14 +2718,13 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 
 							startFadeOut = lodDistance;
 
-							output = output + "\t\t\tfadeOutEndDistance\t\t" + startFadeOut + "\n";
-
 							if (!isClutter)
 							{
 								WriteToConsole("WARNING - '" + matName + "' Not a clutter material, fadeInEndDistance and fadeOutEndDistance tags won't be written", false, true);
 							}
 							else
 							{
+								output = output + "\t\t\tfadeOutEndDistance\t\t" + startFadeOut + "\n";
 								generateFile = true;
 							}
 							break;
@@ -2746,10 +2745,10 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 
 					output += "\t\t}\n";
 
-					// A "b" material is added only for LODs that are not the last and that still
-					// have a following transition. Its fade-out is 2.5 times its fade-in. For
-					// example, a fade-in of 100 gives a fade-out of 250.
-					if (m_dropdownLODTransition.value == lodTransitionOption && !foundLast && numOfLODsInt + 2 < arrayLODTransitions.Length)
+					// A "b" material is added only for clutter materials, on LODs that are not the
+					// last and that still have a following transition. Its fade-out is 2.5 times its
+					// fade-in. For example, a fade-in of 100 gives a fade-out of 250.
+					if (m_dropdownLODTransition.value == lodTransitionOption && isClutter && !foundLast && numOfLODsInt + 2 < arrayLODTransitions.Length)
 					{
 						matName = material;
 						isClutter = false;
@@ -3394,8 +3393,8 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 												if (m_updateConfigReplaceTag.isOn)
 												{
 													int totalBraces = 0;
-													bool hasClosedBrace = false;
-													bool doesHaveBraces = true;
+													bool hasClosedBrace = reader.EndOfStream;
+													bool doesHaveBraces = !hasClosedBrace;
 													while (!hasClosedBrace)
 													{
 														stringRead = reader.ReadLine();
@@ -3429,7 +3428,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 
 													if (doesHaveBraces)
 													{
-														output += stringRead;
+														output += "\n" + stringRead;
 													}
 												}
 												else
@@ -3752,14 +3751,15 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 							{
 								string tempRegion = stringReadNoSpace;
 
-								// Strips the tag name and "-0" to "-29" index suffixes, so
-								// numbered region tags combine into one semicolon list.
-								for (int i = 0; i < 30; i++)
+								// Strips the tag name and "-29" down to "-0" index suffixes, the
+								// longest first, then the quotes, so numbered region tags combine
+								// into one semicolon list.
+								for (int i = 29; i >= 0; i--)
 								{
 									tempRegion = tempRegion.Replace("category-region", string.Empty);
 									tempRegion = tempRegion.Replace("-" + i, string.Empty);
-									tempRegion = tempRegion.Replace(@"""", string.Empty);
 								}
+								tempRegion = tempRegion.Replace(@"""", string.Empty);
 
 								if (string.IsNullOrEmpty(categoryRegion))
 								{
@@ -3838,12 +3838,12 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 							{
 								string tempEra = stringReadNoSpace;
 
-								for (int i = 0; i < 30; i++)
+								for (int i = 29; i >= 0; i--)
 								{
 									tempEra = tempEra.Replace("category-era", string.Empty);
 									tempEra = tempEra.Replace("-" + i, string.Empty);
-									tempEra = tempEra.Replace(@"""", string.Empty);
 								}
+								tempEra = tempEra.Replace(@"""", string.Empty);
 
 								if (string.IsNullOrEmpty(categoryEra))
 								{
@@ -4871,12 +4871,12 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 			bool cull = true;
 			for(int i = 0; i < tempStr.Length; i++)
 			{
-				string sourceString = filename;
+				string sourceString = filename.Substring(filename.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 				string tempString = tempStr[i];
 
 				if (!m_fbxManipulationCaseSensative.isOn)
 				{
-					sourceString = filename.ToLower();
+					sourceString = sourceString.ToLower();
 					tempString = tempStr[i].ToLower();
 				}
 
@@ -4944,12 +4944,12 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 				bool cull = true;
 				for (int i = 0; i < tempStr.Length; i++)
 				{
-					string sourceString = filename;
+					string sourceString = filename.Substring(filename.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 					string tempString = tempStr[i];
 
 					if (!m_fbxManipulationCaseSensative.isOn)
 					{
-						sourceString = filename.ToLower();
+						sourceString = sourceString.ToLower();
 						tempString = tempStr[i].ToLower();
 					}
 

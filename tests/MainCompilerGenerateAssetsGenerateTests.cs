@@ -48,7 +48,7 @@ public class MainCompilerGenerateAssetsGenerateTests : Scene
     public void MeshWritesOneMeshPerFileAndThePrivileges()
     {
         Touch("Boxlod0n.fbx", "Boxlod1n.fbx", "sub/Detail_lod0n.im");
-        Gen("m_kuidSource=<kuid:12345:3000>", "m_dropdownKind=Mesh", "m_permitCommit=true", "m_permitPayware=true");
+        Gen("m_directorySource=" + D + Path.DirectorySeparatorChar, "m_kuidSource=<kuid:12345:3000>", "m_dropdownKind=Mesh", "m_permitCommit=true", "m_permitPayware=true");
         string c = Read("output/config.txt");
         Assert.Matches("boxlod0n.trainzmesh[^}]* lod-level 0 }", c);
         Assert.Matches("boxlod1n.trainzmesh[^}]* lod-level 1 }", c);
@@ -57,14 +57,15 @@ public class MainCompilerGenerateAssetsGenerateTests : Scene
     }
 
     [Theory]
-    [InlineData("Not m.clutter", "materials { leaf.m.clutter { two-sided 1 detail-scale 4 } }")]
+    [InlineData("Not m.clutter", "materials { leaf.m.clutter { two-sided 1 detail-scale 4 }")]
     [InlineData("m.clutter - fade out lowest LOD only", "leaf.m.clutter { fadeOutEndDistance 200 two-sided 1")]
     [InlineData("m.clutter - fade in/out all LODs", "leaf0a.m.clutter { fadeOutEndDistance 50 two-sided 1 detail-scale 4 } leaf0b.m.clutter { fadeInEndDistance 50 fadeOutEndDistance 125")]
     public void MetadataWritesTheMaterialsAndTheirFadeTags(string transition, string lod0)
     {
         Touch("Plant_lod0n.fbx", "Plant_lod1n.fbx");
-        Gen("m_dropdownPrimary=Generate metadata.txt", "m_materialNames=leaf.m.clutter", "m_dropdownLODTransition=" + transition, "m_lodTransitionsMetadata=50,100,200", "m_twoSided=true", "m_detailScale=4");
+        Gen("m_dropdownPrimary=Generate metadata.txt", "m_materialNames=leaf.m.clutter,bark.m.tbumptex", "m_dropdownLODTransition=" + transition, "m_lodTransitionsMetadata=50,100,200", "m_twoSided=true", "m_detailScale=4");
         Assert.Contains(lod0, Read("output/Plant_lod0n.txt"));
+        Assert.EndsWith("} bark.m.tbumptex { two-sided 1 detail-scale 4 } } ", Read("output/Plant_lod0n.txt"));
     }
 
     [Fact]

@@ -23,6 +23,8 @@ public class MainCompilerGenerateAssetsUpdateTests : Scene
     [InlineData("x|m_replaceWithText=Y|m_updateConfigReplaceFirstOnly=true", "kind Y\nmesh-table\n{\n mesh x\n}\nname x")]
     [InlineData("mesh-table|m_replaceWithText=M|m_updateConfigReplaceTag=true", "kind x\nM\nname x")]
     [InlineData("name|m_updateConfigJustDeleteDontReplace=true", "kind x\nmesh-table\n{\n mesh x\n}\n x")]
+    [InlineData("kind|m_replaceWithText=K|m_updateConfigReplaceTag=true", "K\nmesh-table\n{\n mesh x\n}\nname x")]
+    [InlineData("name|m_replaceWithText=N|m_updateConfigReplaceTag=true", "kind x\nmesh-table\n{\n mesh x\n}\nN")]
     public void FindReplace(string a_opts, string a_expected)
     {
         Write("a/config.txt", "kind x\nmesh-table\n{\n mesh x\n}\nname x\n");
@@ -33,10 +35,10 @@ public class MainCompilerGenerateAssetsUpdateTests : Scene
     [Fact]
     public void ConvertOldSpline()
     {
-        Write("a/config.txt", "kuid <kuid:12345:1000>\nlength 10\nasset-filename \"rail\"\ncategory-era-0 \"1990\"\ntrainz-build 2.9\n");
+        Write("a/config.txt", "kuid <kuid:12345:1000>\nlength 10\nasset-filename \"rail\"\ncategory-era-0 \"1990\"\ncategory-era-1 \"2000\"\ntrainz-build 2.9\n" + string.Concat(Enumerable.Range(0, 12).Select(i => "category-region-" + i + " \"R" + i + "\"\n")));
         Go("Update config.txt|m_dropdownConfigUpdateOptions=Convert old spline|m_updateConfigOp3IncKuid=true|m_updateConfigOp3CullDistance=250");
         string config = Read("a/config.txt");
-        foreach (string s in new[] { "<kuid2:12345:1000:1>", "trainz-build 3.5", "spline\n\t{\n\t\tmesh \"rail.im\"", "track\n{\n\tmesh-length 10", "lod-distance 250" })
+        foreach (string s in new[] { "<kuid2:12345:1000:1>", "trainz-build 3.5", "spline\n\t{\n\t\tmesh \"rail.im\"", "track\n{\n\tmesh-length 10", "lod-distance 250", "\"1990s;2000s\"", "\"R0;R1;R2;R3;R4;R5;R6;R7;R8;R9;R10;R11\"" })
             Assert.Contains(s, config);
         Assert.DoesNotContain("2.9", config);
     }
@@ -57,10 +59,10 @@ public class MainCompilerGenerateAssetsUpdateTests : Scene
     [InlineData("true", "a.fbx", "c.fbx")]
     public void DeleteFiles(string a_dontDelete, string a_top, string a_sub)
     {
-        foreach (string f in new[] { "a.fbx", "keep.txt", "sub/c.fbx", "sub/d.txt" }) Write(f, "");
+        foreach (string f in new[] { "a.fbx", "keep.txt", "sub.fbx/c.fbx", "sub.fbx/d.txt" }) Write(f, "");
         Go("files manipulation|m_dropdownFBXManipulation=delete files|m_fbxManipulationString=.fbx|m_dontDeleteIfMatched=" + a_dontDelete);
         Assert.Equal(a_top, Names(""));
-        Assert.Equal(a_sub, Names("sub"));
+        Assert.Equal(a_sub, Names("sub.fbx"));
     }
 
     [Theory]
