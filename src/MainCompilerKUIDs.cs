@@ -93,6 +93,10 @@ public class MainCompilerKUIDs : MonoBehaviour
             m_loading.gameObject.SetActive(true);
             m_loading.spriteName = "loading_icon";
         }
+
+        // Each run lists only what it finds itself.
+        m_kuids = string.Empty;
+
         if (!Directory.Exists(m_directory.text))
         {
             WriteToConsole("Directory doesn't exist");
@@ -161,7 +165,20 @@ public class MainCompilerKUIDs : MonoBehaviour
         {
             WriteToConsole("DIR: " + dir);
 
-            foreach (var file in Directory.GetFiles(dir))
+            // A folder that cannot be listed is skipped with its message, walk and all, and a
+            // file that cannot be opened likewise, so m_processCount still drops.
+            string[] files;
+            try
+            {
+                files = Directory.GetFiles(dir);
+            }
+            catch (System.Exception e)
+            {
+                WriteToConsole(e.Message);
+                continue;
+            }
+
+            foreach (var file in files)
             {
                 if (m_debug)
                 {
@@ -171,7 +188,16 @@ public class MainCompilerKUIDs : MonoBehaviour
                 // Any path containing "config.txt" matches, e.g. "old_config.txt".
                 if (file.ToLower().Contains("config.txt"))
                 {
-                    StreamReader reader = new StreamReader(file);
+                    StreamReader reader;
+                    try
+                    {
+                        reader = new StreamReader(file);
+                    }
+                    catch (System.Exception e)
+                    {
+                        WriteToConsole(e.Message);
+                        continue;
+                    }
 
                     int kuidCount = 0;
                     while (!reader.EndOfStream)
@@ -225,6 +251,9 @@ public class MainCompilerKUIDs : MonoBehaviour
     void Stop()
     {
         base.StopAllCoroutines();
+        // The stopped walkers never drop the count, so both are reset for the next run.
+        m_processCount = 0;
+        m_compiling = false;
         WriteToConsole("Processing ...STOPPED");
     }
 

@@ -37,4 +37,33 @@ public class MainCompilerKUIDsTests : Scene
         Assert.Equal(0.0f, Time.time);
         Assert.False(File.Exists(Path.Combine(D, "KUID_Listing.txt")));
     }
+
+    [Fact]
+    public void ProcessAfterAStopOrAFinishedRunListsEachKuidOnce()
+    {
+        Write("a/config.txt", "kuid <kuid:111:222>\n");
+        string listing = Path.Combine(D, "KUID_Listing.txt");
+
+        // The walk has read the kuid when Stop comes, before the first frame.
+        var tool = Run<MainCompilerKUIDs>("m_debug=false", "m_directory=" + D, "click=m_btnComplie", "send=Stop", "click=m_btnComplie");
+        Assert.Equal("<kuid:111:222>\n\n", File.ReadAllText(listing));
+
+        ClickAgain(tool.m_btnComplie);
+        Assert.Equal("<kuid:111:222>\n\n", File.ReadAllText(listing));
+    }
+
+    [Fact]
+    public void ALockedConfigIsSkippedAndTheRunEnds()
+    {
+        Write("a/config.txt", "kuid <kuid:1:1>\n");
+        string locked = Write("b/config.txt", "kuid <kuid:2:2>\n");
+
+        // Held open without sharing, as another program may hold it.
+        using (new FileStream(locked, FileMode.Open, FileAccess.Read, FileShare.None))
+        {
+            Run<MainCompilerKUIDs>("m_debug=false", "m_directory=" + D);
+        }
+
+        Assert.Equal("<kuid:1:1>\n\n", File.ReadAllText(Path.Combine(D, "KUID_Listing.txt")));
+    }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -28,6 +29,15 @@ public abstract class Scene : IDisposable
         args.CopyTo(all, 1);
         Assert.Equal(0, Program.Run(all, out MonoBehaviour tool));
         return (T)tool;
+    }
+
+    /// <summary>Clicks a button again once the run that Run started has ended, and runs the scene's
+    /// frames until no coroutine is left, as a user who presses it twice in one session.</summary>
+    protected static void ClickAgain(UIButton a_button)
+    {
+        UIEventListener.Get(a_button.gameObject).onClick(a_button.gameObject);
+        MethodInfo runFrame = typeof(MonoBehaviour).GetMethod("RunFrame", BindingFlags.Static | BindingFlags.NonPublic);
+        for (int frames = 0; frames < Program.MaxFrames && (bool)runFrame.Invoke(null, null); frames++) { }
     }
 
     /// <summary>Writes a file below D, making its folders.</summary>
