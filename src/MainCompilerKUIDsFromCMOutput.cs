@@ -94,6 +94,10 @@ public class MainCompilerKUIDsFromCMOutput : MonoBehaviour
             m_loading.spriteName = "loading_icon";
         }
 
+        // Each run lists and counts only what it finds itself.
+        m_kuids = string.Empty;
+        m_kuidIndex = 0;
+
         if (!Directory.Exists(m_directory.text))
         {
             WriteToConsole("Directory doesn't exist");
@@ -143,14 +147,21 @@ public class MainCompilerKUIDsFromCMOutput : MonoBehaviour
         foreach (string dir in Directory.GetDirectories(a_dir))
         {
             WriteToConsole("DIR: " + dir);
-            foreach (string filename in Directory.GetFiles(dir))
+            // A folder that cannot be listed is skipped with its message, walk and all, and a file
+            // that cannot be opened likewise, so m_processCount still drops.
+            string[] filenames;
+            try { filenames = Directory.GetFiles(dir); }
+            catch (System.Exception e) { WriteToConsole(e.Message); continue; }
+            foreach (string filename in filenames)
             {
 
                 if (m_debug) { print ("parsing filename: " + filename); }
 
                 if (filename.ToLower().Contains(".txt") || filename.ToLower().Contains(".rtf"))
                 {
-                    StreamReader sr = new StreamReader(filename);
+                    StreamReader sr;
+                    try { sr = new StreamReader(filename); }
+                    catch (System.Exception e) { WriteToConsole(e.Message); continue; }
                     while(!sr.EndOfStream)
                     {
                         string line = sr.ReadLine();
@@ -215,6 +226,7 @@ public class MainCompilerKUIDsFromCMOutput : MonoBehaviour
 
                         yield return null;
                     }   
+                    sr.Close();
                 }
             }
             StartCoroutine(ProcessDirectory(dir));
@@ -226,6 +238,9 @@ public class MainCompilerKUIDsFromCMOutput : MonoBehaviour
     void Stop()
     {
         StopAllCoroutines();
+        // The stopped walkers never drop the count, so both are reset for the next run.
+        m_processCount = 0;
+        m_compiling = false;
         WriteToConsole("Processing ...STOPPED");
     }
 
