@@ -103,6 +103,14 @@ public class MainCompilerKUIDsFromTwoLists : MonoBehaviour
             m_loading.spriteName = "loading_icon";
         }
 
+        // Each run lists, culls and counts only what it finds itself.
+        m_kuidsCull.Clear();
+        m_kuidsOriginal.Clear();
+        m_kuids = string.Empty;
+        m_kuidIndexCull = 0;
+        m_kuidIndexOriginal = 0;
+        m_kuidIndex = 0;
+
         if (!Directory.Exists(m_directoryCull.text))
         {
             WriteToConsole("Directory doesn't exist");
@@ -170,7 +178,12 @@ public class MainCompilerKUIDsFromTwoLists : MonoBehaviour
         foreach (string dir in Directory.GetDirectories(a_dir))
         {
             WriteToConsole("DIR: " + dir);
-            foreach (string filename in Directory.GetFiles(dir))
+            // A folder that cannot be listed is skipped with its message, walk and all, and a file
+            // that cannot be opened likewise, so m_processCount still drops.
+            string[] filenames;
+            try { filenames = Directory.GetFiles(dir); }
+            catch (System.Exception e) { WriteToConsole(e.Message); continue; }
+            foreach (string filename in filenames)
             {
 
                 if (m_debug) { print ("parsing filename: " + filename); }
@@ -179,7 +192,9 @@ public class MainCompilerKUIDsFromTwoLists : MonoBehaviour
                 // ignores case.
                 if (filename.ToLower().Contains(".txt") || filename.ToLower().Contains(".rtf"))
                 {
-                    StreamReader sr = new StreamReader(filename);
+                    StreamReader sr;
+                    try { sr = new StreamReader(filename); }
+                    catch (System.Exception e) { WriteToConsole(e.Message); continue; }
                     while(!sr.EndOfStream)
                     {
                         string line = sr.ReadLine();
@@ -237,6 +252,7 @@ public class MainCompilerKUIDsFromTwoLists : MonoBehaviour
 
                         yield return null;
                     }   
+                    sr.Close();
                 }
             }
             // Recurses into each subfolder, which in turn reads that subfolder's own subfolders.
@@ -253,14 +269,21 @@ public class MainCompilerKUIDsFromTwoLists : MonoBehaviour
         foreach (string dir in Directory.GetDirectories(a_dir))
         {
             WriteToConsole("DIR: " + dir);
-            foreach (string filename in Directory.GetFiles(dir))
+            // A folder that cannot be listed is skipped with its message, walk and all, and a file
+            // that cannot be opened likewise, so m_processCount still drops.
+            string[] filenames;
+            try { filenames = Directory.GetFiles(dir); }
+            catch (System.Exception e) { WriteToConsole(e.Message); continue; }
+            foreach (string filename in filenames)
             {
 
                 if (m_debug) { print ("parsing filename: " + filename); }
 
                 if (filename.ToLower().Contains(".txt") || filename.ToLower().Contains(".rtf"))
                 {
-                    StreamReader sr = new StreamReader(filename);
+                    StreamReader sr;
+                    try { sr = new StreamReader(filename); }
+                    catch (System.Exception e) { WriteToConsole(e.Message); continue; }
                     while(!sr.EndOfStream)
                     {
                         string line = sr.ReadLine();
@@ -312,6 +335,7 @@ public class MainCompilerKUIDsFromTwoLists : MonoBehaviour
 
                         yield return null;
                     }   
+                    sr.Close();
                 }
             }
             StartCoroutine(ProcessDirectory(dir));
@@ -368,6 +392,9 @@ public class MainCompilerKUIDsFromTwoLists : MonoBehaviour
     void Stop()
     {
         StopAllCoroutines();
+        // The stopped walkers never drop the count, so both are reset for the next run.
+        m_processCount = 0;
+        m_compiling = false;
         WriteToConsole("Processing ...STOPPED");
     }
 
