@@ -155,8 +155,16 @@ public class MainCompilerDLS : MonoBehaviour
 			string kuid_trainz_build = string.Empty;
 			string kuid_name = string.Empty;
 			
+			// A folder that cannot be listed is skipped with its message, walk and all, so
+			// m_processCount still drops.
+			string[] fileNames;
+			try {
+				fileNames = System.IO.Directory.GetFiles(dir);
+			} catch (Exception e) {
+				WriteToConsole (e.Message);
+				continue;
+			}
 			// In name order, as Windows lists them, so config.txt gives the kuid before thumbnail.jpg.
-			string[] fileNames = System.IO.Directory.GetFiles(dir);
 			Array.Sort(fileNames);
 			foreach (string filename in fileNames) {
 				if (m_debug)
@@ -166,11 +174,20 @@ public class MainCompilerDLS : MonoBehaviour
 					
 					string URL = "http://www.dls-admin.example/admin/scripts/AddPaywareAsset.php?";
 					
-					string file_contents = System.IO.File.ReadAllText (filename);
+					string file_contents = string.Empty;
 					
 					bool more_info_exists = false;
 					
-					System.IO.StreamReader reader = new System.IO.StreamReader(filename);
+					System.IO.StreamReader reader;
+					
+					// A config locked by another program is skipped with its message.
+					try {
+						file_contents = System.IO.File.ReadAllText (filename);
+						reader = new System.IO.StreamReader(filename);
+					} catch (Exception e) {
+						WriteToConsole (e.Message);
+						continue;
+					}
 					
 					// Stops reading the file as soon as all five required values are found; later
 					// lines are ignored.
@@ -281,8 +298,9 @@ public class MainCompilerDLS : MonoBehaviour
 								print ("descriptionMarkings: " + descriptionMarkings.Length);
 							
 							// A quoted value has at least two quotes and so splits into three or
-							// more parts; fewer means the description continues on the next line.
-							while (descriptionMarkings.Length <= 2) {
+							// more parts; fewer means the description continues on the next line,
+							// up to the end of the file.
+							while (descriptionMarkings.Length <= 2 && !reader.EndOfStream) {
 								line = reader.ReadLine ();
 						
 								if (line.Length > 0) {
@@ -371,9 +389,12 @@ public class MainCompilerDLS : MonoBehaviour
 							more_info_exists = true;
 							
 							// '?' and '&' would split the query string, so they are replaced
-							// before the description is appended.
+							// before the description is appended; '%' and '#' would end or
+							// garble a value, so they are percent-encoded, as '&' in the name.
 							kuid_desc = kuid_desc.Replace ('?', '.');
 							kuid_desc = kuid_desc.Replace ("&", "and");
+							kuid_desc = kuid_desc.Replace ("%", "%25").Replace ("#", "%23");
+							kuid_name = kuid_name.Replace ("%", "%25").Replace ("#", "%23").Replace ("&", "%26");
 							
 							string kuid_dls = URL + "KUID=" + kuid + "&Name=" + kuid_name + "&CategoryList=" + kuid_type + "&Build=" + kuid_trainz_build + "&Description=" + kuid_desc;
 							
@@ -393,6 +414,8 @@ public class MainCompilerDLS : MonoBehaviour
 						
 						yield return null;
 					}
+					
+					reader.Close ();
 				} else if (filename.ToLower().Contains("thumbnail.jpg") && !string.IsNullOrEmpty(kuid)) {
 					if (m_debug)
 						print ("found thumbnail.jpg");
@@ -416,9 +439,13 @@ public class MainCompilerDLS : MonoBehaviour
 					
 					// The first thumbnail copied for a KUID wins; later ones are not overwritten.
 					if (!System.IO.File.Exists (m_directory.text + "\\" + newKuidFilename)) {
-						System.IO.File.Copy (filename, m_directory.text + "\\" + newKuidFilename);
-					
-						WriteToConsole ("Writing KUID image: " + m_directory.text + "\\" + newKuidFilename);
+						try {
+							System.IO.File.Copy (filename, m_directory.text + "\\" + newKuidFilename);
+						
+							WriteToConsole ("Writing KUID image: " + m_directory.text + "\\" + newKuidFilename);
+						} catch (Exception e) {
+							WriteToConsole (e.Message);
+						}
 					}
 				}
 			}
@@ -434,6 +461,9 @@ public class MainCompilerDLS : MonoBehaviour
 	void Stop ()
 	{
 		StopAllCoroutines ();
+		// The stopped walkers never drop the count, so both are reset for the next run.
+		m_processCount = 0;
+		m_compiling = false;
 		WriteToConsole ("Processing ...STOPPED");
 	}
 	
