@@ -89,12 +89,14 @@ public class MainCompilerParseAnything : MonoBehaviour
 			// Avoids a doubled separator, e.g. "C:\assets" gives "C:\assets\output\" and
 			// "C:\assets\" gives "C:\assets\output\".
 			string directoryDivider = "\\output\\";
-			// Indexing the last character throws if the source label text is empty.
-			if(m_outputDir[m_outputDir.Length-1] == '\\')
+			// An empty source label has no last character to look at.
+			if(m_outputDir.Length > 0 && m_outputDir[m_outputDir.Length-1] == '\\')
 				directoryDivider = "output\\";
 			m_outputDir	+= directoryDivider;
 
-			if(!Directory.Exists(m_outputDir))
+			// Only made inside a source folder that exists, so a mistyped or empty one is reported
+			// by ProcessCompile rather than made.
+			if(!Directory.Exists(m_outputDir) && Directory.Exists(m_directoryStr))
 				Directory.CreateDirectory(m_outputDir);
 
 			m_compiling	= true;
@@ -163,9 +165,23 @@ public class MainCompilerParseAnything : MonoBehaviour
 		for(int i=0; i < directories.Length; i++)
 		{
 			string dir = directories[i];
+			// The output folder is made below a_dir before the walk; its output.txt is not read back.
+			if(Path.GetFileName(dir) == "output")
+				continue;
 			WriteToConsole("DIR: " + dir);
 
-			string[] fileNames = Directory.GetFiles(dir);
+			// A folder that cannot be listed, or a file that cannot be opened, is skipped with its
+			// message, so m_processing is still cleared.
+			string[] fileNames;
+			try
+			{
+				fileNames = Directory.GetFiles(dir);
+			}
+			catch(System.Exception e)
+			{
+				WriteToConsole(e.Message);
+				continue;
+			}
 			for(int j=0; j < fileNames.Length; j++)
 			{
 				string filename = fileNames[j];
@@ -177,10 +193,20 @@ public class MainCompilerParseAnything : MonoBehaviour
 
 				AssetContainer asset		= new AssetContainer();
 
-				// Contains rather than EndsWith, so a name such as "a.txt.bak" also matches.
-				if (filename.ToLower().Contains(".txt") || filename.ToLower().Contains(".rtf")) 
+				// EndsWith, so a backup such as "a.txt.bak" or a file in a folder named "x.txt" is
+				// not read.
+				if (filename.ToLower().EndsWith(".txt") || filename.ToLower().EndsWith(".rtf")) 
 				{
-					StreamReader sr 		= new StreamReader(filename);
+					StreamReader sr;
+					try
+					{
+						sr 		= new StreamReader(filename);
+					}
+					catch(System.Exception e)
+					{
+						WriteToConsole(e.Message);
+						continue;
+					}
 
 					WriteToConsole("Started parsing " + filename);
 
@@ -238,7 +264,7 @@ public class MainCompilerParseAnything : MonoBehaviour
 								{
 									kuidStr		+= c;
 								}
-								if(c == ">")
+								if(c == ">" && isKuid)
 								{
 									asset.m_assetKuid	= kuidStr;
 
@@ -357,6 +383,10 @@ public class MainCompilerParseAnything : MonoBehaviour
 	void Stop()
 	{
 		StopAllCoroutines();
+		// The stopped run neither writes nor clears its assets, so they are dropped here, and a new
+		// run may start.
+		m_assets.Clear();
+		m_compiling	= false;
 		WriteToConsole("Processing ...STOPPED");
 	}
 
