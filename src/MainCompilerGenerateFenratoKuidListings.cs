@@ -126,6 +126,8 @@ public class MainCompilerGenerateFenratoKuidListings : MonoBehaviour
         {
             WriteToConsole("ERROR: Directory doesn't exist");
             m_compiling = false;
+            m_isCommaSeparated.enabled = true;
+            m_isCombined.enabled = true;
             WriteToConsole("Processing ...DONE");
             yield break;
         }
@@ -163,6 +165,11 @@ public class MainCompilerGenerateFenratoKuidListings : MonoBehaviour
 
         foreach (var dir in Directory.GetDirectories(a_dir))
         {
+            // The root's own output folder, from an earlier run, holds listings, not sources.
+            if (Path.GetFileName(dir) == "output")
+            {
+                continue;
+            }
             WriteToConsole("DIR: " + dir);
             StartCoroutine(ProcessFilesInDir(dir));
 
@@ -202,9 +209,23 @@ public class MainCompilerGenerateFenratoKuidListings : MonoBehaviour
     {
         m_processingFilesInDir = true;
 
+        // A folder that cannot be listed is skipped with its message, and a file that cannot be
+        // opened likewise, so m_processingFilesInDir is still cleared.
+        string[] files;
+        try
+        {
+            files = Directory.GetFiles(a_dir);
+        }
+        catch (System.Exception e)
+        {
+            WriteToConsole(e.Message);
+            m_processingFilesInDir = false;
+            yield break;
+        }
+
         // GetFiles is not recursive, so folders deeper than one level below the root are never
         // read.
-        foreach (var file in Directory.GetFiles(a_dir))
+        foreach (var file in files)
         {
             if (m_debug)
             {
@@ -218,7 +239,16 @@ public class MainCompilerGenerateFenratoKuidListings : MonoBehaviour
             // "a.txt.bak" also qualifies.
             if (file.ToLower().Contains(".txt") || file.ToLower().Contains(".rtf"))
             {
-                StreamReader file_stream = new StreamReader(file);
+                StreamReader file_stream;
+                try
+                {
+                    file_stream = new StreamReader(file);
+                }
+                catch (System.Exception e)
+                {
+                    WriteToConsole(e.Message);
+                    continue;
+                }
 
                 WriteToConsole("Started parsing " + file);
                 while (!file_stream.EndOfStream)
@@ -252,10 +282,10 @@ public class MainCompilerGenerateFenratoKuidListings : MonoBehaviour
                             currentKuid += c;
                         }
 
-                        // Any ">" runs this block, even outside a tag; then currentKuid is empty
-                        // and an empty entry can be stored, which is why the writers skip empty
-                        // strings.
-                        if (c== ">")
+                        // Only a ">" that closes a tag runs this block; a stray one outside a tag
+                        // stores no empty entry, which could otherwise come last and leave the
+                        // real last tag with a trailing comma.
+                        if (c== ">" && parsing)
                         {
                             bool add = true;
                             // Linear duplicate check: a tag already seen in this file is stored
@@ -470,6 +500,10 @@ public class MainCompilerGenerateFenratoKuidListings : MonoBehaviour
     void Stop()
     {
         base.StopAllCoroutines();
+        // The stopped run never clears its flag or unlocks the toggles, so that is done here.
+        m_compiling = false;
+        m_isCommaSeparated.enabled = true;
+        m_isCombined.enabled = true;
         WriteToConsole("Processing ...STOPPED");
     }
 

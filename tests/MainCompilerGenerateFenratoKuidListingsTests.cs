@@ -22,4 +22,30 @@ public class MainCompilerGenerateFenratoKuidListingsTests : Scene
         Assert.Equal("<kuid:9:9>", File.ReadAllText(Path.Combine(D, "output", "root.txt")));
         Assert.Equal("<kuid:9:9>", File.ReadAllText(Path.Combine(D, "output", "all_kuids_combined.txt")));
     }
+
+    [Fact]
+    public void ProcessAfterAStopRunsAgain()
+    {
+        Write("sub/list.txt", "<kuid:1:2>\n");
+
+        Run<MainCompilerGenerateFenratoKuidListings>("m_debug=false", "m_directorySource=" + D, "click=m_btnComplie", "send=Stop", "click=m_btnComplie");
+
+        Assert.Equal("<kuid:1:2>\n", File.ReadAllText(Path.Combine(D, "sub", "output", "list.txt")));
+    }
+
+    [Fact]
+    public void ALockedFileIsSkippedAndTheRunEnds()
+    {
+        Write("sub/list.txt", "<kuid:1:2>\n");
+        string locked = Write("sub/more.txt", "<kuid:3:4>\n");
+
+        // Held open without sharing, as another program may hold it.
+        using (new FileStream(locked, FileMode.Open, FileAccess.Read, FileShare.None))
+        {
+            Run<MainCompilerGenerateFenratoKuidListings>("m_debug=false", "m_directorySource=" + D);
+        }
+
+        Assert.Equal("<kuid:1:2>\n", File.ReadAllText(Path.Combine(D, "sub", "output", "list.txt")));
+        Assert.False(File.Exists(Path.Combine(D, "sub", "output", "more.txt")));
+    }
 }
