@@ -74,6 +74,14 @@ public class MainCompilerDel : MonoBehaviour
 			yield break;
 		}
 		
+		if (!m_previewDeletion.value && m_searchFor.text == string.Empty) {
+			WriteToConsole ("Search For text is empty");
+			m_compiling = false;
+			
+			WriteToConsole ("Processing ...DONE");
+			yield break;
+		}
+		
 		// Runs synchronously, so by the time the wait below ends m_processCount is already back to
 		// zero.
 		ProcessDirectory (m_directory.text, m_previewDeletion.value);
@@ -99,22 +107,22 @@ public class MainCompilerDel : MonoBehaviour
 		m_processCount++;
 		
 		try {
-			foreach (var dir in System.IO.Directory.GetDirectories(a_dir)) {
-				WriteToConsole ("DIR: " + a_dir);
-				
-				foreach (string filename in System.IO.Directory.GetFiles(dir)) {
-					if (!a_previewDeletion) {
-						if (filename.ToLower().Contains(m_searchFor.text.ToLower())) {
-							WriteToConsole ("FILE DELETED: " + filename);
-							System.IO.File.Delete (filename);
-						}
-					} else {
-						if (filename.ToLower().Contains(m_searchFor.text.ToLower())) {
-							WriteToConsole ("FILE SHOW: " + filename);
-						}
+			WriteToConsole ("DIR: " + a_dir);
+			
+			foreach (string filename in System.IO.Directory.GetFiles(a_dir)) {
+				if (!a_previewDeletion) {
+					if (filename.ToLower().Contains(m_searchFor.text.ToLower())) {
+						WriteToConsole ("FILE DELETED: " + filename);
+						System.IO.File.Delete (filename);
+					}
+				} else {
+					if (filename.ToLower().Contains(m_searchFor.text.ToLower())) {
+						WriteToConsole ("FILE SHOW: " + filename);
 					}
 				}
-				
+			}
+			
+			foreach (var dir in System.IO.Directory.GetDirectories(a_dir)) {
 				ProcessDirectory (dir, a_previewDeletion);
 			}
 		} catch (Exception x) {
@@ -127,6 +135,7 @@ public class MainCompilerDel : MonoBehaviour
 	void Stop ()
 	{
 		StopAllCoroutines ();
+		m_compiling = false;
 		WriteToConsole ("Processing ...STOPPED");
 	}
 	

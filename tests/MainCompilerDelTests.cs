@@ -1,5 +1,4 @@
 using System.IO;
-using System.Linq;
 using Xunit;
 
 public class MainCompilerDelTests : Scene
@@ -13,10 +12,17 @@ public class MainCompilerDelTests : Scene
 
         Assert.Contains("FILE SHOW: " + hit + "\n", tool.m_console.text);
         Assert.Contains("FILE SHOW: " + deep + "\n", tool.m_console.text);
-        Assert.True(File.Exists(hit) && File.Exists(deep));
+        Assert.Contains("FILE SHOW: " + top + "\n", tool.m_console.text);
+        Assert.True(File.Exists(hit) && File.Exists(deep) && File.Exists(top));
+
+        // An empty search would match every path, so nothing is deleted.
+        tool = Run<MainCompilerDel>("m_directory=" + D, "m_previewDeletion=false");
+
+        Assert.Contains("Search For text is empty\n", tool.m_console.text);
+        Assert.Equal(4, Directory.GetFiles(D, "*", SearchOption.AllDirectories).Length);
 
         Run<MainCompilerDel>("m_directory=" + D, "m_searchFor=_Old", "m_previewDeletion=false");
 
-        Assert.Equal(new[] { keep, top }.OrderBy(f => f), Directory.GetFiles(D, "*", SearchOption.AllDirectories).OrderBy(f => f));
+        Assert.Equal(new[] { keep }, Directory.GetFiles(D, "*", SearchOption.AllDirectories));
     }
 }
