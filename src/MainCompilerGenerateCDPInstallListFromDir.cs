@@ -90,14 +90,14 @@ public class MainCompilerGenerateCDPInstallListFromDir : MonoBehaviour
 
 			string outputStr 	= "\\output\\";
 			// Avoids a doubled separator when the path already ends in a backslash, e.g.
-			// "C:\pkgs\" gives "C:\pkgs\output\". An empty path text throws here.
-			if ( m_outputDir[m_outputDir.Length - 1] == '\\' )
+			// "C:\pkgs\" gives "C:\pkgs\output\".
+			if ( m_outputDir.EndsWith( "\\" ) )
 			{
 				outputStr 		= "output\\";
 			}
 
 			m_outputDir			+= outputStr;
-			if ( !Directory.Exists( m_outputDir ) )
+			if ( Directory.Exists( m_directoryStr ) && !Directory.Exists( m_outputDir ) )
 			{
 				Directory.CreateDirectory( m_outputDir );
 			}
@@ -220,7 +220,7 @@ public class MainCompilerGenerateCDPInstallListFromDir : MonoBehaviour
 			}
 
 			//Look for CDP files
-			if( filename.ToLower().Contains(".cdp") )
+			if( filename.ToLower().EndsWith(".cdp") )
 			{
 				if ( toggleOneChecked )
 				{
@@ -249,6 +249,8 @@ public class MainCompilerGenerateCDPInstallListFromDir : MonoBehaviour
 	private void Stop()
 	{
 		StopAllCoroutines();
+		m_compiling 			= false;
+		m_processingFilesInDir 	= false;
 		WriteToConsole( "Processing ...STOPPED" );
 	}
 

@@ -19,4 +19,17 @@ public class MainCompilerGenerateCDPInstallListFromDirTests : Scene
         Assert.EndsWith("install-package -sideload \"" + root + "\"\r\n", script);
         Assert.Equal(2, Regex.Matches(script, "install-package").Count);
     }
+
+    [Fact]
+    public void ReportsAnEmptyOrMissingFolderAndMakesNone()
+    {
+        string missing = Path.Combine(D, "missing");
+        foreach (string source in new[] { "", missing })
+        {
+            var tool = Run<MainCompilerGenerateCDPInstallListFromDir>("m_debug=false", "m_directorySource=" + source);
+
+            Assert.Contains("ERROR: Directory doesn't exist\n", tool.m_console.text);
+        }
+        Assert.False(Directory.Exists(missing));
+    }
 }
