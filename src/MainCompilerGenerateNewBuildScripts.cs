@@ -96,11 +96,10 @@ public class MainCompilerGenerateNewBuildScripts : MonoBehaviour
 		if (m_compiling == false)
 		{
 			m_directoryStr = m_directorySource.text;
-			// Counts backslashes, e.g. "C:\a\b\" gives 3; with more than one, everything from the
-			// last backslash on is dropped, so "C:\a\b\" becomes "C:\a\b" and "C:\a\b" becomes
-			// "C:\a".
+			// Counts backslashes, e.g. "C:\a\b\" gives 3; with more than one, a trailing backslash is
+			// dropped, so "C:\a\b\" becomes "C:\a\b" and "C:\a\b" stays as it is.
 			int m_directoryStrCount = m_directoryStr.Split('\\').Length - 1;
-			if(m_directoryStrCount > 1)
+			if(m_directoryStrCount > 1 && m_directoryStr.EndsWith("\\"))
 			{
 				int dirLastIndex = m_directoryStr.LastIndexOf("\\");
 				m_directoryStr = m_directoryStr.Substring(0, dirLastIndex );
@@ -108,7 +107,7 @@ public class MainCompilerGenerateNewBuildScripts : MonoBehaviour
 
 			m_directoryContentStr = m_directoryContent.text;
 			int m_directoryContentStrCount = m_directoryContentStr.Split('\\').Length - 1;
-			if(m_directoryContentStrCount > 1)
+			if(m_directoryContentStrCount > 1 && m_directoryContentStr.EndsWith("\\"))
 			{
 				int dirLastIndex = m_directoryContentStr.LastIndexOf("\\");
 				m_directoryContentStr = m_directoryContentStr.Substring(0, dirLastIndex );
@@ -119,14 +118,13 @@ public class MainCompilerGenerateNewBuildScripts : MonoBehaviour
 			m_outputDir = m_directorySource.text;
 
 			string t = "\\output\\";
-			// Indexing the last character throws on an empty label.
-			if(m_outputDir[m_outputDir.Length-1] == '\\')
+			if(m_outputDir.EndsWith("\\"))
 			{
 				t = "output\\";
 			}
 			m_outputDir += t;
 
-			if(!Directory.Exists(m_outputDir))
+			if(Directory.Exists(m_directoryStr) && !Directory.Exists(m_outputDir))
 			{
 				Directory.CreateDirectory(m_outputDir);
 			}
@@ -149,6 +147,8 @@ public class MainCompilerGenerateNewBuildScripts : MonoBehaviour
 	private IEnumerator ProcessCompile()
 	{
 		m_processing = true;
+		m_exportAllTXTOuput = string.Empty;
+		m_installTaneDeluxeTXTOuput = string.Empty;
 		WriteToConsole("Processing ...STARTED");
 
 		if (m_loading)
@@ -157,7 +157,7 @@ public class MainCompilerGenerateNewBuildScripts : MonoBehaviour
 			m_loading.spriteName = "loading_icon";
 		}
 
-		if(!System.IO.Directory.Exists(m_directoryStr))
+		if(!System.IO.Directory.Exists(m_directoryStr) || !System.IO.Directory.Exists(m_directoryContentStr))
 		{
 			WriteToConsole("ERROR: Directory doesn't exist");
 
@@ -239,11 +239,11 @@ public class MainCompilerGenerateNewBuildScripts : MonoBehaviour
 						if(line.ToLower().Contains ("export-package"))
 						{
 							// Drops the first two space-separated words and keeps the third; e.g.
-							// "a export-package ID rest" gives "ID". A line with no space after
-							// the third word makes IndexOf return -1 and Substring throw.
+							// "a export-package ID rest" and "a export-package ID" give "ID".
 							line = line.Substring(line.IndexOf (" ")+1, line.Length - (line.IndexOf (" ")+1));
 							line = line.Substring(line.IndexOf (" ")+1, line.Length - (line.IndexOf (" ")+1));
-							line = line.Substring(0, line.IndexOf (" "));
+							if (line.IndexOf (" ") >= 0)
+								line = line.Substring(0, line.IndexOf (" "));
 
 							DLCID = line;
 						}
@@ -322,6 +322,7 @@ public class MainCompilerGenerateNewBuildScripts : MonoBehaviour
 
 						yield return null;
 					}
+					sr.Close();
 
 					output += "\n\n";
 					output += "time \"End: "+filenameRef+"\"";
@@ -329,8 +330,7 @@ public class MainCompilerGenerateNewBuildScripts : MonoBehaviour
 					WriteToConsole("Finished parsing " + filename);
 					WriteToConsole("Writing new build script for " + filename);
 
-					// Accumulated across every file and run; the field is never reset, so a second
-					// compile repeats earlier entries.
+					// Accumulated across every file of the run; ProcessCompile clears it first.
 					m_exportAllTXTOuput += "async @" + newFilename + "\n";
 	
 					// The writer stays open across a yielded frame before Close.
@@ -372,7 +372,7 @@ public class MainCompilerGenerateNewBuildScripts : MonoBehaviour
 				int lastIndex = filename.LastIndexOf(Path.DirectorySeparatorChar);
 				string dirName = filename.Substring (lastIndex+1, filename.Length - (lastIndex+1));
 
-				// Like the export list, this field is never cleared between runs.
+				// Like the export list, this field is cleared when a run starts.
 				m_installTaneDeluxeTXTOuput += "async installfrompath -original -keyword \"$(dir:builtin)/../../../../../../../../../included-content/"+dirName+"\"\n";
 			}
 		}
@@ -403,6 +403,7 @@ public class MainCompilerGenerateNewBuildScripts : MonoBehaviour
 	private void Stop()
 	{
 		StopAllCoroutines ();
+		m_compiling = false;
 
 		WriteToConsole("Processing ...STOPPED");
 	}

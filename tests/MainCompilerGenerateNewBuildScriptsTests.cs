@@ -26,4 +26,28 @@ public class MainCompilerGenerateNewBuildScriptsTests : Scene
         Assert.Contains("async installfrompath -original -keyword \"$(dir:builtin)/../../../../../../../../../included-content/pkg1\"\n", install);
         Assert.Contains("/included-content/pkg2\"\n", install);
     }
+
+    [Fact]
+    public void ReadsTheTypedFolderWithoutATrailingBackslashAndAnIdThatEndsItsLine()
+    {
+        Write("src/scripts/last.txt", "async export-package DLC7\n");
+        Directory.CreateDirectory(Path.Combine(D, "content"));
+
+        Run<MainCompilerGenerateNewBuildScripts>("m_debug=false", "m_directorySource=" + Path.Combine(D, "src").Replace('/', '\\'), "m_directoryContent=" + Path.Combine(D, "content"));
+
+        Assert.Contains("localdelete \"$(dir:packages)/DLC7\"", File.ReadAllText(Path.Combine(D, "src", "output", "export-dlc-last.txt")));
+    }
+
+    [Fact]
+    public void ReportsAnEmptyOrMissingFolderAndMakesNone()
+    {
+        string missing = Path.Combine(D, "missing");
+        foreach (string[] folders in new[] { new[] { "", D }, new[] { missing, D }, new[] { D, missing } })
+        {
+            var tool = Run<MainCompilerGenerateNewBuildScripts>("m_debug=false", "m_directorySource=" + folders[0], "m_directoryContent=" + folders[1]);
+
+            Assert.Contains("ERROR: Directory doesn't exist\n", tool.m_console.text);
+        }
+        Assert.False(Directory.Exists(missing));
+    }
 }
