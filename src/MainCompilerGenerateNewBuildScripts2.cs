@@ -92,26 +92,25 @@ public class MainCompilerGenerateNewBuildScripts2 : MonoBehaviour
 		{
 			m_directoryStr = m_directorySource.text;
 			int m_directoryStrCount = m_directoryStr.Split('\\').Length - 1;
-			// Same trimming rule as the first variant: with more than one backslash the last
-			// segment is dropped.
-			if(m_directoryStrCount > 1)
+			// Same trimming rule as the first variant: with more than one backslash a trailing
+			// backslash is dropped.
+			if(m_directoryStrCount > 1 && m_directoryStr.EndsWith("\\"))
 			{
 				int dirLastIndex = m_directoryStr.LastIndexOf("\\");
 				m_directoryStr = m_directoryStr.Substring(0, dirLastIndex );
 			}
 
-			// Output folder comes from the untrimmed label text; an empty label throws on the next
-			// line.
+			// Output folder comes from the untrimmed label text.
 			m_outputDir = m_directorySource.text;
 
 			string t = "\\output\\";
-			if(m_outputDir[m_outputDir.Length-1] == '\\')
+			if(m_outputDir.EndsWith("\\"))
 			{
 				t = "output\\";
 			}
 			m_outputDir += t;
 
-			if(!Directory.Exists(m_outputDir))
+			if(Directory.Exists(m_directoryStr) && !Directory.Exists(m_outputDir))
 			{
 				Directory.CreateDirectory(m_outputDir);
 			}
@@ -307,6 +306,7 @@ public class MainCompilerGenerateNewBuildScripts2 : MonoBehaviour
 	private void Stop()
 	{
 		StopAllCoroutines ();
+		m_compiling = false;
 
 		WriteToConsole("Processing ...STOPPED");
 	}
