@@ -144,53 +144,56 @@ public class MainCompilerCreateTextures : MonoBehaviour
 	
 	IEnumerator ProcessDirectory (string a_dir)
 	{
-		// Every increment here must be matched by the decrement at the end, or ProcessCompile
-		// waits forever.
+		// Every increment here is matched by the decrement in the finally, so a folder or file that
+		// cannot be read does not leave ProcessCompile waiting forever.
 		m_processCount++;
 		
-		foreach (var dir in System.IO.Directory.GetDirectories(a_dir)) {
-			WriteToConsole ("DIR: " + dir);
+		try {
+			foreach (var dir in System.IO.Directory.GetDirectories(a_dir)) {
+				WriteToConsole ("DIR: " + dir);
 			
-			bool thumbnailFileFound = false;
-			bool hasConfigFile = false;
+				bool thumbnailFileFound = false;
+				bool hasConfigFile = false;
 			
-			string defaultFileToUseAsThumbnail = Application.dataPath + "/Resources/images/thumbnail.jpg";
+				string defaultFileToUseAsThumbnail = Application.dataPath + "/Resources/images/thumbnail.jpg";
 			
-			if (m_debug)
-				print ("defaultFileToUseAsThumbnail: " + defaultFileToUseAsThumbnail);
-			
-			string localFileToUseAsThumbnail = string.Empty;
-			
-			foreach (string filename in System.IO.Directory.GetFiles(dir)) {
 				if (m_debug)
-					print ("parsing filename: " + filename);
-
-				if ( filename.ToLower().Contains("pit_dirt.texture") ) {
-					System.IO.BinaryReader br = new System.IO.BinaryReader(System.IO.File.Open(filename, System.IO.FileMode.Open));
-					
-					int p = 0;
-					// The cast to int limits the read loop to files below 2 GB.
-					int l = (int)br.BaseStream.Length;
-				
-					while (p < l) {
-					 
-						if (m_debug)
-							print("line: " + br.ReadByte());
-						
-						p++;
-						yield return null;
-					}
-				}
-				
-				yield return null;
-			}
+					print ("defaultFileToUseAsThumbnail: " + defaultFileToUseAsThumbnail);
 			
-			// Each sub-folder gets its own coroutine, so sibling folders are walked in parallel,
-			// one file per frame.
-			StartCoroutine (ProcessDirectory (dir));
+				string localFileToUseAsThumbnail = string.Empty;
+			
+				foreach (string filename in System.IO.Directory.GetFiles(dir)) {
+					if (m_debug)
+						print ("parsing filename: " + filename);
+
+					if ( filename.ToLower().Contains("pit_dirt.texture") ) {
+						System.IO.BinaryReader br = new System.IO.BinaryReader(System.IO.File.Open(filename, System.IO.FileMode.Open));
+					
+						int p = 0;
+						// The cast to int limits the read loop to files below 2 GB.
+						int l = (int)br.BaseStream.Length;
+				
+						while (p < l) {
+					 
+							if (m_debug)
+								print("line: " + br.ReadByte());
+						
+							p++;
+							yield return null;
+						}
+						br.Close ();
+					}
+				
+					yield return null;
+				}
+			
+				// Each sub-folder gets its own coroutine, so sibling folders are walked in parallel,
+				// one file per frame.
+				StartCoroutine (ProcessDirectory (dir));
+			}
+		} finally {
+			m_processCount--;
 		}
-		
-		m_processCount--;
 		
 		yield return null;
 	}
@@ -198,6 +201,8 @@ public class MainCompilerCreateTextures : MonoBehaviour
 	void Stop ()
 	{
 		StopAllCoroutines ();
+		m_compiling = false;
+		m_processCount = 0;
 		WriteToConsole ("Processing ...STOPPED");
 	}
 	

@@ -143,158 +143,167 @@ public class MainCompilerThumbnails : MonoBehaviour
 	{
 		m_processCount++;
 
-		foreach(string dir in Directory.GetDirectories(a_dir))
+		// The decrement is in the finally, so a folder that cannot be read or a locked file ends
+		// this walk without leaving the count up and ProcessCompile waiting forever.
+		try
 		{
-			WriteToConsole("DIR: " + dir);
-
-
-
-			bool thumbnailFileFound	= false;
-			bool hasConfigFile		= false;
-
-			string defaultFileToUseAsThumbnail	= Application.dataPath + "/Resources/images/thumbnail.jpg";
-
-			if(m_debug)
-				print("defaultFileToUseAsThumbnail: " + defaultFileToUseAsThumbnail);
-
-			string localFileToUseAsThumbnail	= string.Empty;
-
-			foreach(string filename in Directory.GetFiles(dir))
+			foreach(string dir in Directory.GetDirectories(a_dir))
 			{
-				
+				WriteToConsole("DIR: " + dir);
+
+
+
+				bool thumbnailFileFound	= false;
+				bool hasConfigFile		= false;
+
+				string defaultFileToUseAsThumbnail	= Application.dataPath + "/Resources/images/thumbnail.jpg";
 
 				if(m_debug)
-					print("parsing filename: " + filename);
+					print("defaultFileToUseAsThumbnail: " + defaultFileToUseAsThumbnail);
 
-				// Contains matching, so any file whose name includes "config.txt" is treated as a
-				// config and may be appended to.
-				if(filename.ToLower().Contains("config.txt") ) 
+				string localFileToUseAsThumbnail	= string.Empty;
+
+				foreach(string filename in Directory.GetFiles(dir))
 				{
-					bool thumbnailsTagFound		= false;
+				
 
-					hasConfigFile		= true;
+					if(m_debug)
+						print("parsing filename: " + filename);
 
-					StreamReader sr 		= new StreamReader(filename);
-
-
-					while(!sr.EndOfStream && !thumbnailsTagFound)
+					// Contains matching, so any file whose name includes "config.txt" is treated as a
+					// config and may be appended to.
+					if(filename.ToLower().Contains("config.txt") ) 
 					{
-						string line			= sr.ReadLine();
+						bool thumbnailsTagFound		= false;
 
-						if(m_debug)
-							print("line: " + line);
+						hasConfigFile		= true;
+
+						StreamReader sr 		= new StreamReader(filename);
 
 
-						// Any line containing "thumbnails" in any case counts as the tag,
-						// including inside other text.
-						if(line.ToLower().Contains("thumbnails"))
+						while(!sr.EndOfStream && !thumbnailsTagFound)
 						{
-							if(m_debug)
-								print("thumbnails tag found");
-							WriteToConsole("thumbnails tag found");
+							string line			= sr.ReadLine();
 
-							thumbnailsTagFound	= true;
+							if(m_debug)
+								print("line: " + line);
+
+
+							// Any line containing "thumbnails" in any case counts as the tag,
+							// including inside other text.
+							if(line.ToLower().Contains("thumbnails"))
+							{
+								if(m_debug)
+									print("thumbnails tag found");
+								WriteToConsole("thumbnails tag found");
+
+								thumbnailsTagFound	= true;
+							}
+
+							yield return null;
 						}
 
-						yield return null;
+						sr.Close();
+
+						//add tag here
+						if(!thumbnailsTagFound)
+						{
+							// The appended block declares a 240x180 entry for thumbnail.jpg, matching
+							// the name of the file created below.
+							StreamWriter sw 		= File.AppendText(filename); 
+
+							sw.WriteLine();
+							sw.WriteLine("thumbnails");
+							sw.WriteLine("{");
+							sw.WriteLine("	0");
+							sw.WriteLine("	{");
+							sw.WriteLine("		width					240");
+							sw.WriteLine("		height					180");
+							sw.WriteLine("		image					\"thumbnail.jpg\"");
+							sw.WriteLine("	}");
+							sw.WriteLine("}");
+							sw.WriteLine();
+
+							sw.Close();
+						}
+
 					}
-
-					sr.Close();
-
-					//add tag here
-					if(!thumbnailsTagFound)
+					//found thumbnail img
+					else if(filename.ToLower().Contains("thumbnail.jpg") ) 
 					{
-						// The appended block declares a 240x180 entry for thumbnail.jpg, matching
-						// the name of the file created below.
-						StreamWriter sw 		= File.AppendText(filename); 
+						if(m_debug)
+							print("thumbnails tag found");
+						WriteToConsole("found thumbnail.jpg");
 
-						sw.WriteLine();
-						sw.WriteLine("thumbnails");
-						sw.WriteLine("{");
-						sw.WriteLine("	0");
-						sw.WriteLine("	{");
-						sw.WriteLine("		width					240");
-						sw.WriteLine("		height					180");
-						sw.WriteLine("		image					\"thumbnail.jpg\"");
-						sw.WriteLine("	}");
-						sw.WriteLine("}");
-						sw.WriteLine();
+						thumbnailFileFound	= true;
+					}
+					else if(filename.ToLower().Contains(".jpg") && !filename.ToLower().Contains("thumbnail.jpg")  ) 
+					{
+						if(m_debug)
+							print("found .jpg file to use as thumbnail");
+						WriteToConsole("found .jpg file to use as thumbnail");
 
-						sw.Close();
+						// Keeps the first .jpg in GetFiles order; its order is not guaranteed to be
+						// sorted.
+						if(localFileToUseAsThumbnail == string.Empty)
+							localFileToUseAsThumbnail	= filename;
 					}
 
+					yield return null;
 				}
-				//found thumbnail img
-				else if(filename.ToLower().Contains("thumbnail.jpg") ) 
-				{
-					if(m_debug)
-						print("thumbnails tag found");
-					WriteToConsole("found thumbnail.jpg");
 
-					thumbnailFileFound	= true;
-				}
-				else if(filename.ToLower().Contains(".jpg") && !filename.ToLower().Contains("thumbnail.jpg")  ) 
+				//if this is an asset
+				if(!thumbnailFileFound && hasConfigFile)
 				{
-					if(m_debug)
-						print("found .jpg file to use as thumbnail");
-					WriteToConsole("found .jpg file to use as thumbnail");
+					string outputFile	= "thumbnail.jpg";
 
-					// Keeps the first .jpg in GetFiles order; its order is not guaranteed to be
-					// sorted.
 					if(localFileToUseAsThumbnail == string.Empty)
-						localFileToUseAsThumbnail	= filename;
-				}
-
-				yield return null;
-			}
-
-			//if this is an asset
-			if(!thumbnailFileFound && hasConfigFile)
-			{
-				string outputFile	= "thumbnail.jpg";
-
-				if(localFileToUseAsThumbnail == string.Empty)
-				{
-					if(!File.Exists(dir + "\\" + outputFile))
 					{
-						File.WriteAllBytes(dir + "\\" + outputFile, m_textureBytes);
-						if(m_debug)
-							print("Using image in here as thumbnail: " + defaultFileToUseAsThumbnail);
-						WriteToConsole("Using image in here as thumbnail: " + defaultFileToUseAsThumbnail);
-						if(m_debug)
-							print("Creating thumbnail image in here: " + dir + "\\" + outputFile);
-						WriteToConsole("Creating thumbnail image in here: " + dir + "\\" + outputFile);
+						if(!File.Exists(dir + "\\" + outputFile))
+						{
+							File.WriteAllBytes(dir + "\\" + outputFile, m_textureBytes);
+							if(m_debug)
+								print("Using image in here as thumbnail: " + defaultFileToUseAsThumbnail);
+							WriteToConsole("Using image in here as thumbnail: " + defaultFileToUseAsThumbnail);
+							if(m_debug)
+								print("Creating thumbnail image in here: " + dir + "\\" + outputFile);
+							WriteToConsole("Creating thumbnail image in here: " + dir + "\\" + outputFile);
+						}
+					}
+					else
+					{
+						if(!File.Exists(dir + "\\" + outputFile))
+						{
+							File.Copy(localFileToUseAsThumbnail, dir + "\\" + outputFile);
+							if(m_debug)
+								print("Using image in here as thumbnail: " + localFileToUseAsThumbnail);
+							WriteToConsole("Using image in here as thumbnail: " + localFileToUseAsThumbnail);
+							if(m_debug)
+								print("Creating thumbnail image in here: " + dir + "\\" + outputFile);
+							WriteToConsole("Creating thumbnail image in here: " + dir + "\\" + outputFile);
+						}
 					}
 				}
-				else
-				{
-					if(!File.Exists(dir + "\\" + outputFile))
-					{
-						File.Copy(localFileToUseAsThumbnail, dir + "\\" + outputFile);
-						if(m_debug)
-							print("Using image in here as thumbnail: " + localFileToUseAsThumbnail);
-						WriteToConsole("Using image in here as thumbnail: " + localFileToUseAsThumbnail);
-						if(m_debug)
-							print("Creating thumbnail image in here: " + dir + "\\" + outputFile);
-						WriteToConsole("Creating thumbnail image in here: " + dir + "\\" + outputFile);
-					}
-				}
-			}
 
-			// Each subfolder starts its own coroutine, so the tree is walked in parallel across
-			// frames, tracked by m_processCount.
-			StartCoroutine(ProcessDirectory(dir));
+				// Each subfolder starts its own coroutine, so the tree is walked in parallel across
+				// frames, tracked by m_processCount.
+				StartCoroutine(ProcessDirectory(dir));
+			}
 		}
-
-		// The decrement happens after all child coroutines have been started, so the count cannot
-		// reach zero while any child is still running.
-		m_processCount--;
+		finally
+		{
+			// The decrement happens after all child coroutines have been started, so the count cannot
+			// reach zero while any child is still running.
+			m_processCount--;
+		}
 		yield return null;
 	}
 
 	void Stop()
 	{
 		StopAllCoroutines();
+		m_compiling	= false;
+		m_processCount	= 0;
 		WriteToConsole("Processing ...STOPPED");
 	}
 

@@ -22,6 +22,18 @@ public class MainCompilerThumbnailsTests : Scene
     }
 
     [Fact]
+    public void ALockedConfigEndsItsWalkAndTheRunEnds()
+    {
+        string config = Write("a/config.txt", "kuid <kuid:1:2>\n");
+
+        MainCompilerThumbnails tool;
+        using (new FileStream(config, FileMode.Open, FileAccess.Read, FileShare.None))
+            tool = Run<MainCompilerThumbnails>("m_debug=false", "m_directory=" + D);
+
+        Assert.EndsWith("Processing ...DONE\n", tool.m_console.text);
+    }
+
+    [Fact]
     public void StopEndsTheFolderWalkersBeforeTheyWrite()
     {
         string config = Write("a/config.txt", "kuid <kuid:1:2>\n");
