@@ -71,8 +71,8 @@ public class MainCompiler : MonoBehaviour
 
 	void Compile()
 	{
-		// A second call while a run is in progress does nothing; the flag is cleared only when
-		// ProcessCompile reaches its end.
+		// A second call while a run is in progress does nothing; the flag is cleared when
+		// ProcessCompile reaches its end or Stop is called.
 		if(!m_compiling)
 		{
 			m_compiling = true;
@@ -119,7 +119,7 @@ public class MainCompiler : MonoBehaviour
 	
 			foreach (string dir in dirs)
 			{
-				WriteToConsole("DIR: " + a_dir);
+				WriteToConsole("DIR: " + dir);
 				
 				string[] files = Directory.GetFiles(dir);
 	
@@ -187,6 +187,7 @@ public class MainCompiler : MonoBehaviour
 	void Stop()
 	{
 		StopAllCoroutines();
+		m_compiling = false;
 		WriteToConsole("Compiling ...STOPPED");
 	}
 
