@@ -36,8 +36,8 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 	public static MainCompilerGenerateAssets Instance { get; set; }    // singleton
 	
 	/// <summary>
-	/// Blocks a second Compile while a run is in progress. It is cleared only at the end of
-	/// ProcessCompile or on the missing-directory exit.
+	/// Blocks a second Compile while a run is in progress. It is cleared at the end of
+	/// ProcessCompile, on the missing-directory exit, or by Stop.
 	/// </summary>
 	bool m_compiling = false;
 	/// <summary>
@@ -824,113 +824,172 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 	public bool m_processingFunc = false;
 	/// <summary>
 	/// Dispatches on the primary dropdown caption. Every branch except the P4 file pass runs
-	/// synchronously, so m_processing is cleared only after the work is done.
+	/// synchronously, so m_processing is cleared only after the work is done. An exception ends the
+	/// branch and is written to the console, and m_processing is still cleared.
 	/// </summary>
 	IEnumerator ProcessDirectory(string a_dir)
 	{
-		if (m_dropdownPrimary.captionText.text.ToLower() == "generate config.txt")
+		try
 		{
-			WriteToConsole("\n\nROOT DIR: " + a_dir, false, true);
-			if (m_debug)
+			if (m_dropdownPrimary.captionText.text.ToLower() == "generate config.txt")
 			{
-				print("parsing ROOT DIR count: " + Directory.GetFiles(a_dir).Length);
-			}
-			// This becomes true once any file anywhere in the tree yields a lod0n mesh. It only
-			// decides whether the naming help message is shown.
-			bool isFBX = false;
-			if (m_dropdownKind.captionText.text.ToLower() == "scenery")
-			{
-				// Names without paths, so the per-file pass can find sibling LOD files of the same
-				// mesh.
-				List<string> allFilesInDir = new List<string>();
-
-				foreach (string filename in Directory.GetFiles(a_dir))
+				WriteToConsole("\n\nROOT DIR: " + a_dir, false, true);
+				if (m_debug)
 				{
-					string filenameExcDir = filename.Substring(filename.LastIndexOf(Path.DirectorySeparatorChar) + 1);
-					allFilesInDir.Add(filenameExcDir);
-					WriteToConsole("File found in directory: " + filenameExcDir, false, true);
+					print("parsing ROOT DIR count: " + Directory.GetFiles(a_dir).Length);
 				}
-
-				foreach (string filename in Directory.GetFiles(a_dir))
+				// This becomes true once any file anywhere in the tree yields a lod0n mesh. It only
+				// decides whether the naming help message is shown.
+				bool isFBX = false;
+				if (m_dropdownKind.captionText.text.ToLower() == "scenery")
 				{
-					bool found = ProcessFilesForConfigSettingsScenery(filename, a_dir, allFilesInDir);
+					// Names without paths, so the per-file pass can find sibling LOD files of the same
+					// mesh.
+					List<string> allFilesInDir = new List<string>();
 
-					if (!isFBX)
-					{
-						isFBX = found;
-					}
-				}
-
-				// AllDirectories visits nested folders too, including any output folder created by
-				// an earlier run.
-				foreach (string dir in Directory.GetDirectories(a_dir, "*.*", SearchOption.AllDirectories))
-				{
-					WriteToConsole("\n\nDIR: " + dir, false, true);
-					if (m_debug)
-					{
-						print("parsing DIR count: " + Directory.GetFiles(dir).Length);
-					}
-
-					allFilesInDir.Clear();
-
-					foreach (string filename in Directory.GetFiles(dir))
+					foreach (string filename in Directory.GetFiles(a_dir))
 					{
 						string filenameExcDir = filename.Substring(filename.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 						allFilesInDir.Add(filenameExcDir);
 						WriteToConsole("File found in directory: " + filenameExcDir, false, true);
 					}
 
-					foreach (string filename in Directory.GetFiles(dir))
+					foreach (string filename in Directory.GetFiles(a_dir))
 					{
-						bool found = ProcessFilesForConfigSettingsScenery(filename, dir, allFilesInDir);
+						bool found = ProcessFilesForConfigSettingsScenery(filename, a_dir, allFilesInDir);
 
 						if (!isFBX)
 						{
 							isFBX = found;
 						}
 					}
-				}
 
-				if (!isFBX)
-				{
-					WriteToConsole("\n\nCouldn't find any FBX files with suffix 'lod0n' or greater (meaning lod1n, lod2n, lod3n ...etc). You must use 'lodXn' for your FBX filename suffix.\n\n", false, true);
-				}
-
-				CreateDirectory(m_outputDir);
-				if (!m_isPreview)
-				{
-					WriteToConsole("kuid listing output to " + m_outputDir, false, true);
-					// The listing has one line per generated asset: kuid, kind and username
-					// separated by tabs. It is skipped in preview mode.
-					StreamWriter writer = new StreamWriter(m_outputDir + @"\kuidlisting.txt");
-
-					for (int i = 0; i < m_kuidListingOutput.Count; i++)
+					// AllDirectories visits nested folders too, including any output folder created by
+					// an earlier run.
+					foreach (string dir in Directory.GetDirectories(a_dir, "*.*", SearchOption.AllDirectories))
 					{
-						string write = m_kuidListingOutput[i].m_kuid + "\t" + m_kuidListingOutput[i].m_kind + "\t" + m_kuidListingOutput[i].m_username;
-						writer.WriteLine(write);
+						WriteToConsole("\n\nDIR: " + dir, false, true);
+						if (m_debug)
+						{
+							print("parsing DIR count: " + Directory.GetFiles(dir).Length);
+						}
+
+						allFilesInDir.Clear();
+
+						foreach (string filename in Directory.GetFiles(dir))
+						{
+							string filenameExcDir = filename.Substring(filename.LastIndexOf(Path.DirectorySeparatorChar) + 1);
+							allFilesInDir.Add(filenameExcDir);
+							WriteToConsole("File found in directory: " + filenameExcDir, false, true);
+						}
+
+						foreach (string filename in Directory.GetFiles(dir))
+						{
+							bool found = ProcessFilesForConfigSettingsScenery(filename, dir, allFilesInDir);
+
+							if (!isFBX)
+							{
+								isFBX = found;
+							}
+						}
 					}
-					
-					writer.Close();
+
+					if (!isFBX)
+					{
+						WriteToConsole("\n\nCouldn't find any FBX files with suffix 'lod0n' or greater (meaning lod1n, lod2n, lod3n ...etc). You must use 'lodXn' for your FBX filename suffix.\n\n", false, true);
+					}
+
+					CreateDirectory(m_outputDir);
+					if (!m_isPreview)
+					{
+						WriteToConsole("kuid listing output to " + m_outputDir, false, true);
+						// The listing has one line per generated asset: kuid, kind and username
+						// separated by tabs. It is skipped in preview mode.
+						StreamWriter writer = new StreamWriter(m_outputDir + @"\kuidlisting.txt");
+
+						for (int i = 0; i < m_kuidListingOutput.Count; i++)
+						{
+							string write = m_kuidListingOutput[i].m_kuid + "\t" + m_kuidListingOutput[i].m_kind + "\t" + m_kuidListingOutput[i].m_username;
+							writer.WriteLine(write);
+						}
+						
+						writer.Close();
+					}
+					// Cleared so the next run does not repeat this run's entries.
+					m_kuidListingOutput.Clear();
 				}
-				// Cleared so the next run does not repeat this run's entries.
-				m_kuidListingOutput.Clear();
+				else if(m_dropdownKind.captionText.text.ToLower() == "groundtexture")
+				{
+					bool isGround = false;
+
+					List<string> allFilesInDir = new List<string>();
+
+					foreach (string filename in Directory.GetFiles(a_dir))
+					{
+						string filenameExcDir = filename.Substring(filename.LastIndexOf(Path.DirectorySeparatorChar) + 1);
+						allFilesInDir.Add(filenameExcDir);
+						WriteToConsole("File found in directory: " + filenameExcDir, false, true);
+					}
+
+					// Each folder that holds textures produces one ground-texture asset.
+					isGround = ProcessFilesForConfigSettingsGroundTextures(a_dir, allFilesInDir);
+					
+					foreach (string dir in Directory.GetDirectories(a_dir, "*.*", SearchOption.AllDirectories))
+					{
+						WriteToConsole("\n\nDIR: " + dir, false, true);
+						if (m_debug)
+						{
+							print("parsing DIR count: " + Directory.GetFiles(dir).Length);
+						}
+
+						allFilesInDir.Clear();
+
+						foreach (string filename in Directory.GetFiles(dir))
+						{
+							string filenameExcDir = filename.Substring(filename.LastIndexOf(Path.DirectorySeparatorChar) + 1);
+							allFilesInDir.Add(filenameExcDir);
+							WriteToConsole("File found in directory: " + filenameExcDir, false, true);
+						}
+
+						isGround = ProcessFilesForConfigSettingsGroundTextures(dir, allFilesInDir);
+					}
+
+					CreateDirectory(m_outputDir);
+					if (!m_isPreview)
+					{
+						WriteToConsole("kuid listing output to " + m_outputDir, false, true);
+						StreamWriter writer = new StreamWriter(m_outputDir + @"\kuidlisting.txt");
+
+						for (int i = 0; i < m_kuidListingOutput.Count; i++)
+						{
+							string write = m_kuidListingOutput[i].m_kuid + "\t" + m_kuidListingOutput[i].m_kind + "\t" + m_kuidListingOutput[i].m_username;
+							writer.WriteLine(write);
+						}
+
+						writer.Close();
+					}
+					m_kuidListingOutput.Clear();
+				}
+				else if (m_dropdownKind.captionText.text.ToLower() == "mesh")
+				{
+					// Mesh kind builds one config for the whole tree and writes its own listing.
+					ProcessFilesForConfigSettingsMesh(a_dir);
+				}
 			}
-			else if(m_dropdownKind.captionText.text.ToLower() == "groundtexture")
+			else if (m_dropdownPrimary.captionText.text.ToLower() == "generate metadata.txt")
 			{
-				bool isGround = false;
-
-				List<string> allFilesInDir = new List<string>();
-
+				// Only the last file's result survives, and the value is not read afterwards.
+				bool isFBX = false;
+				WriteToConsole("\n\nROOT DIR: " + a_dir, false, true);
+				if (m_debug)
+				{
+					print("parsing ROOT DIR count: " + Directory.GetFiles(a_dir).Length);
+				}
 				foreach (string filename in Directory.GetFiles(a_dir))
 				{
-					string filenameExcDir = filename.Substring(filename.LastIndexOf(Path.DirectorySeparatorChar) + 1);
-					allFilesInDir.Add(filenameExcDir);
-					WriteToConsole("File found in directory: " + filenameExcDir, false, true);
+					isFBX = ProcessFilesForMetadataSettings(filename, a_dir);
 				}
 
-				// Each folder that holds textures produces one ground-texture asset.
-				isGround = ProcessFilesForConfigSettingsGroundTextures(a_dir, allFilesInDir);
-				
 				foreach (string dir in Directory.GetDirectories(a_dir, "*.*", SearchOption.AllDirectories))
 				{
 					WriteToConsole("\n\nDIR: " + dir, false, true);
@@ -938,149 +997,98 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 					{
 						print("parsing DIR count: " + Directory.GetFiles(dir).Length);
 					}
-
-					allFilesInDir.Clear();
-
 					foreach (string filename in Directory.GetFiles(dir))
 					{
-						string filenameExcDir = filename.Substring(filename.LastIndexOf(Path.DirectorySeparatorChar) + 1);
-						allFilesInDir.Add(filenameExcDir);
-						WriteToConsole("File found in directory: " + filenameExcDir, false, true);
+						isFBX = ProcessFilesForMetadataSettings(filename, dir);
 					}
-
-					isGround = ProcessFilesForConfigSettingsGroundTextures(dir, allFilesInDir);
+				}
+			}
+			else if (m_dropdownPrimary.captionText.text.ToLower() == "generate texture.txt")
+			{
+				WriteToConsole("\n\nROOT DIR: " + a_dir, false, true);
+				if (m_debug)
+				{
+					print("parsing ROOT DIR count: " + Directory.GetFiles(a_dir).Length);
+				}
+				foreach (string filename in Directory.GetFiles(a_dir))
+				{
+					ProcessFilesForTextureSettings(filename, a_dir);
 				}
 
-				CreateDirectory(m_outputDir);
-				if (!m_isPreview)
+				foreach (string dir in Directory.GetDirectories(a_dir, "*.*", SearchOption.AllDirectories))
 				{
-					WriteToConsole("kuid listing output to " + m_outputDir, false, true);
-					StreamWriter writer = new StreamWriter(m_outputDir + @"\kuidlisting.txt");
-
-					for (int i = 0; i < m_kuidListingOutput.Count; i++)
+					WriteToConsole("\n\nDIR: " + dir, false, true);
+					if (m_debug)
 					{
-						string write = m_kuidListingOutput[i].m_kuid + "\t" + m_kuidListingOutput[i].m_kind + "\t" + m_kuidListingOutput[i].m_username;
-						writer.WriteLine(write);
+						print("parsing DIR count: " + Directory.GetFiles(dir).Length);
 					}
-
-					writer.Close();
+					foreach (string filename in Directory.GetFiles(dir))
+					{
+						ProcessFilesForTextureSettings(filename, dir);
+					}
 				}
-				m_kuidListingOutput.Clear();
 			}
-			else if (m_dropdownKind.captionText.text.ToLower() == "mesh")
+			else if (m_dropdownPrimary.captionText.text.ToLower() == "update config.txt")
 			{
-				// Mesh kind builds one config for the whole tree and writes its own listing.
-				ProcessFilesForConfigSettingsMesh(a_dir);
-			}
-		}
-		else if (m_dropdownPrimary.captionText.text.ToLower() == "generate metadata.txt")
-		{
-			// Only the last file's result survives, and the value is not read afterwards.
-			bool isFBX = false;
-			WriteToConsole("\n\nROOT DIR: " + a_dir, false, true);
-			if (m_debug)
-			{
-				print("parsing ROOT DIR count: " + Directory.GetFiles(a_dir).Length);
-			}
-			foreach (string filename in Directory.GetFiles(a_dir))
-			{
-				isFBX = ProcessFilesForMetadataSettings(filename, a_dir);
-			}
-
-			foreach (string dir in Directory.GetDirectories(a_dir, "*.*", SearchOption.AllDirectories))
-			{
-				WriteToConsole("\n\nDIR: " + dir, false, true);
+				WriteToConsole("\n\nROOT DIR: " + a_dir, false, true);
 				if (m_debug)
 				{
-					print("parsing DIR count: " + Directory.GetFiles(dir).Length);
+					print("parsing ROOT DIR count: " + Directory.GetFiles(a_dir).Length);
 				}
-				foreach (string filename in Directory.GetFiles(dir))
+				foreach (string filename in Directory.GetFiles(a_dir))
 				{
-					isFBX = ProcessFilesForMetadataSettings(filename, dir);
+					ProcessFilesUpdateConfigs(filename, a_dir);
 				}
-			}
-		}
-		else if (m_dropdownPrimary.captionText.text.ToLower() == "generate texture.txt")
-		{
-			WriteToConsole("\n\nROOT DIR: " + a_dir, false, true);
-			if (m_debug)
-			{
-				print("parsing ROOT DIR count: " + Directory.GetFiles(a_dir).Length);
-			}
-			foreach (string filename in Directory.GetFiles(a_dir))
-			{
-				ProcessFilesForTextureSettings(filename, a_dir);
-			}
 
-			foreach (string dir in Directory.GetDirectories(a_dir, "*.*", SearchOption.AllDirectories))
-			{
-				WriteToConsole("\n\nDIR: " + dir, false, true);
-				if (m_debug)
+				foreach (string dir in Directory.GetDirectories(a_dir, "*.*", SearchOption.AllDirectories))
 				{
-					print("parsing DIR count: " + Directory.GetFiles(dir).Length);
+					WriteToConsole("\n\nDIR: " + dir, false, true);
+					if (m_debug)
+					{
+						print("parsing DIR count: " + Directory.GetFiles(dir).Length);
+					}
+					foreach (string filename in Directory.GetFiles(dir))
+					{
+						ProcessFilesUpdateConfigs(filename, dir);
+					}
 				}
-				foreach (string filename in Directory.GetFiles(dir))
+			}
+			else if (m_dropdownPrimary.captionText.text.ToLower() == "p4 tools")
+			{
+				if (m_dropdownInternal.captionText.text.ToLower().Contains("folders"))
 				{
-					ProcessFilesForTextureSettings(filename, dir);
+					// find source
+					ProcessFilesP4FindObsoleteAssets(a_dir);
+				}
+				else if(m_dropdownInternal.captionText.text.ToLower().Contains("files") && !m_processingFunc)
+				{
+					// previous kuid source removals
+					m_processingFunc = true;
+					StartCoroutine(ProcessFilesP4PrevKuidRemovalLines(a_dir));
+				}
+			}
+			else if (m_dropdownPrimary.captionText.text.ToLower() == "files manipulation")
+			{
+				if (m_dropdownFBXManipulation.captionText.text.ToLower() == "split .fbx into 2 folders")
+				{
+					ProcessFilesFBXManipulationSplit(a_dir);
+				}
+				else if (m_dropdownFBXManipulation.captionText.text.ToLower() == "delete files")
+				{
+					ProcessFilesDeleteFiles(a_dir);
+				}
+			}
+			else if(m_dropdownPrimary.captionText.text.ToLower() == "kuid manipulation")
+			{
+				if (m_dropdownKUIDManipulation.captionText.text.ToLower() == "export kuids not in both lists")
+				{
+					ProcessFilesKUIDManipulationNotInBothLists(a_dir);
 				}
 			}
 		}
-		else if (m_dropdownPrimary.captionText.text.ToLower() == "update config.txt")
+		catch (Exception e)
 		{
-			WriteToConsole("\n\nROOT DIR: " + a_dir, false, true);
-			if (m_debug)
-			{
-				print("parsing ROOT DIR count: " + Directory.GetFiles(a_dir).Length);
-			}
-			foreach (string filename in Directory.GetFiles(a_dir))
-			{
-				ProcessFilesUpdateConfigs(filename, a_dir);
-			}
-
-			foreach (string dir in Directory.GetDirectories(a_dir, "*.*", SearchOption.AllDirectories))
-			{
-				WriteToConsole("\n\nDIR: " + dir, false, true);
-				if (m_debug)
-				{
-					print("parsing DIR count: " + Directory.GetFiles(dir).Length);
-				}
-				foreach (string filename in Directory.GetFiles(dir))
-				{
-					ProcessFilesUpdateConfigs(filename, dir);
-				}
-			}
-		}
-		else if (m_dropdownPrimary.captionText.text.ToLower() == "p4 tools")
-		{
-			if (m_dropdownInternal.captionText.text.ToLower().Contains("folders"))
-			{
-				// find source
-				ProcessFilesP4FindObsoleteAssets(a_dir);
-			}
-			else if(m_dropdownInternal.captionText.text.ToLower().Contains("files") && !m_processingFunc)
-			{
-				// previous kuid source removals
-				m_processingFunc = true;
-				StartCoroutine(ProcessFilesP4PrevKuidRemovalLines(a_dir));
-			}
-		}
-		else if (m_dropdownPrimary.captionText.text.ToLower() == "files manipulation")
-		{
-			if (m_dropdownFBXManipulation.captionText.text.ToLower() == "split .fbx into 2 folders")
-			{
-				ProcessFilesFBXManipulationSplit(a_dir);
-			}
-			else if (m_dropdownFBXManipulation.captionText.text.ToLower() == "delete files")
-			{
-				ProcessFilesDeleteFiles(a_dir);
-			}
-		}
-		else if(m_dropdownPrimary.captionText.text.ToLower() == "kuid manipulation")
-		{
-			if (m_dropdownKUIDManipulation.captionText.text.ToLower() == "export kuids not in both lists")
-			{
-				ProcessFilesKUIDManipulationNotInBothLists(a_dir);
-			}
+			WriteToConsole("ERROR: " + e.Message, false, true);
 		}
 
 		m_processing = false;
@@ -5016,6 +5024,8 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 	void Stop()
 	{
 		StopAllCoroutines();
+		m_compiling = false;
+		m_processingFunc = false;
 		WriteToConsole("Processing ...STOPPED", false, true);
 	}
 

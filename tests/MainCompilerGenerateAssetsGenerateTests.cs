@@ -87,6 +87,13 @@ public class MainCompilerGenerateAssetsGenerateTests : Scene
         Assert.Equal("Primary=p.png Tile=t " + end, Read("p.texture.txt"));
     }
 
+    [Fact]
+    public void AnExceptionEndsTheRunWithItsMessage()
+    {
+        Touch("A_lod0n.fbx");
+        Assert.Matches("ERROR: .*\nProcessing ...DONE", Gen("m_kuidSource=<kuid:12345:1000>", "m_kuidVersionNum=abc").m_console.text);
+    }
+
     [Theory]
     [InlineData("", "KUID field empty")]
     [InlineData("<kuid2:1:2>", "KUID is incorrect")]

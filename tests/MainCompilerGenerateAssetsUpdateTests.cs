@@ -76,7 +76,8 @@ public class MainCompilerGenerateAssetsUpdateTests : Scene
 
     [Theory]
     [InlineData("folders", @"\\", 0f)]
-    [InlineData("files", "a.im", 1f)]
+    // Stopped and started again, the files pass runs to its end.
+    [InlineData("files|click=m_btnComplie|send=Stop|click=m_btnComplie", "a.im", 1f)]
     public void P4Tools(string a_option, string a_end, float a_progress)
     {
         foreach (string f in new[] { "kuid 1 2 old/sub/a.im", "kuid2 1 2 3 mid/config.txt", "kuid2 1 2 4 new/config.txt", "kuid 7 8 other/config.txt" }) Write(f, "");
