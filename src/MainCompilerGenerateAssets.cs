@@ -1539,11 +1539,11 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 						WriteToConsole("Contains \"albedo\" and \"detail\" and \"winter\" so write -> albedo-detail-texture: " + filename, false, true);
 					}
 
-					// If there is no winter albedo, every albedo name, including the default one,
-					// is written as this container's diffuse texture.
+					// If there is no winter albedo, the default albedo is written as this
+					// container's diffuse texture. Detail and snow files never are.
 					if (hasAlbedoWinter)
 					{
-						if (filename.ToLower().Contains("albedo") && filename.ToLower().Contains("winter"))
+						if (filename.ToLower().Contains("albedo") && filename.ToLower().Contains("winter") && !filename.ToLower().Contains("detail"))
 						{
 							output += "\t\t\tdiffuse-texture\t\t\"" + filename + "\"\n";
 							WriteToConsole("Contains \"albedo\" and \"winter\" so write -> diffuse-texture: " + filename, false, true);
@@ -1551,7 +1551,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 					}
 					else
 					{
-						if (filename.ToLower().Contains("albedo"))
+						if (filename.ToLower().Contains("albedo") && !filename.ToLower().Contains("detail") && !filename.ToLower().Contains("snow"))
 						{
 							output += "\t\t\tdiffuse-texture\t\t\"" + filename + "\"\n";
 							WriteToConsole("Contains \"albedo\" so write -> diffuse-texture: " + filename, false, true);
@@ -1566,7 +1566,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 
 					if (hasNormalWinter)
 					{
-						if (filename.ToLower().Contains("normal") && filename.ToLower().Contains("winter"))
+						if (filename.ToLower().Contains("normal") && filename.ToLower().Contains("winter") && !filename.ToLower().Contains("detail"))
 						{
 							output += "\t\t\tnormal-texture\t\t\"" + filename + "\"\n";
 							WriteToConsole("Contains \"normal\" and \"winter\" so write -> normal-texture: " + filename, false, true);
@@ -1574,7 +1574,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 					}
 					else
 					{
-						if (filename.ToLower().Contains("normal"))
+						if (filename.ToLower().Contains("normal") && !filename.ToLower().Contains("detail") && !filename.ToLower().Contains("snow"))
 						{
 							output += "\t\t\tnormal-texture\t\t\"" + filename + "\"\n";
 							WriteToConsole("Contains \"normal\" so write -> normal-texture: " + filename, false, true);
@@ -1591,7 +1591,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 					}
 					else
 					{
-						if (filename.ToLower().Contains("parameter"))
+						if (filename.ToLower().Contains("parameter") && !filename.ToLower().Contains("snow"))
 						{
 							output += "\t\t\tparameters-texture\t\t\"" + filename + "\"\n";
 							WriteToConsole("Contains \"parameter\" so write -> parameters-texture: " + filename, false, true);
@@ -1666,7 +1666,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 
 					if (hasAlbedoSnow)
 					{
-						if (filename.ToLower().Contains("albedo") && filename.ToLower().Contains("snow"))
+						if (filename.ToLower().Contains("albedo") && filename.ToLower().Contains("snow") && !filename.ToLower().Contains("detail"))
 						{
 							output += "\t\t\tdiffuse-texture\t\t\"" + filename + "\"\n";
 							WriteToConsole("Contains \"albedo\" and \"detail\" and \"winter\" so write -> diffuse-texture: " + filename, false, true);
@@ -1674,7 +1674,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 					}
 					else
 					{
-						if (filename.ToLower().Contains("albedo"))
+						if (filename.ToLower().Contains("albedo") && !filename.ToLower().Contains("detail") && !filename.ToLower().Contains("winter"))
 						{
 							output += "\t\t\tdiffuse-texture\t\t\"" + filename + "\"\n";
 							WriteToConsole("Contains \"albedo\" so write -> diffuse-texture: " + filename, false, true);
@@ -1689,7 +1689,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 
 					if (hasNormalSnow)
 					{
-						if (filename.ToLower().Contains("normal") && filename.ToLower().Contains("snow"))
+						if (filename.ToLower().Contains("normal") && filename.ToLower().Contains("snow") && !filename.ToLower().Contains("detail"))
 						{
 							output += "\t\t\tnormal-texture\t\t\"" + filename + "\"\n";
 							WriteToConsole("Contains \"normal\" and \"snow\" so write -> normal-texture: " + filename, false, true);
@@ -1697,7 +1697,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 					}
 					else
 					{
-						if (filename.ToLower().Contains("normal"))
+						if (filename.ToLower().Contains("normal") && !filename.ToLower().Contains("detail") && !filename.ToLower().Contains("winter"))
 						{
 							output += "\t\t\tnormal-texture\t\t\"" + filename + "\"\n";
 							WriteToConsole("Contains \"normal\" so write -> normal-texture: " + filename, false, true);
@@ -1714,7 +1714,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 					}
 					else
 					{
-						if (filename.ToLower().Contains("parameter"))
+						if (filename.ToLower().Contains("parameter") && !filename.ToLower().Contains("winter"))
 						{
 							output += "\t\t\tparameters-texture\t\t\"" + filename + "\"\n";
 							WriteToConsole("Contains \"parameter\" so write -> tparameters-texture: " + filename, false, true);
@@ -1803,7 +1803,8 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 			string outputDir2 = dir + @"\";
 			CreateDirectory(outputDir2);
 			WriteToFile(outputDir2 + @"\config.txt", output);
-			CreateThumbnail(m_directoryStr, @"thumbnail.jpg", outputDir2);
+			// A folder keeps its own thumbnail.jpg. Only a folder without one gets the root's.
+			CreateThumbnail(File.Exists(dir + @"\thumbnail.jpg") ? dir : m_directoryStr, @"thumbnail.jpg", outputDir2);
 
 			WriteToConsole("Finished " + dir, false, true);
 
@@ -4293,7 +4294,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 						if (addIt)
 						{
 							addedKuids.Add(dirCull);
-							output += a_dir + dirCull + @"\" + "\n";
+							output += dir + @"\" + "\n";
 						}
 					}
 				}
@@ -4320,6 +4321,11 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 				int pos2 = dirCull.IndexOf(' ', pos1 + 1);
 				int pos3 = dirCull.IndexOf(' ', pos2 + 1);
 				int pos4 = dirCull.IndexOf(' ', pos3 + 1);
+				// A name with no text after the version ends with it.
+				if (pos4 < 0)
+				{
+					pos4 = dirCull.Length;
+				}
 
 				int versionDif = pos4 - pos3;
 				int kuidComparisonDif = pos3 - pos1;
@@ -4342,7 +4348,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 					if (allKuids[d].ToLower().Contains(kuidComparison + " " + (versionInt + 1)))
 					{
 						addedKuids.Add(dirCull);
-						output += a_dir + dirCull + @"\" + "\n";
+						output += dir + @"\" + "\n";
 					}
 				}
 			}
@@ -4500,6 +4506,11 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 				int pos2 = dirCull.IndexOf(' ', pos1 + 1);
 				int pos3 = dirCull.IndexOf(' ', pos2 + 1);
 				int pos4 = dirCull.IndexOf(' ', pos3 + 1);
+				// A name with no text after the version ends with it.
+				if (pos4 < 0)
+				{
+					pos4 = dirCull.Length;
+				}
 
 				int versionDif = pos4 - pos3;
 				// Negative spans are clamped to 0 so Substring gets a valid length when the name
@@ -4857,9 +4868,9 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Walks the whole tree. With the toggle on, files matching any comma-separated string are
-	/// deleted; with it off, matching files are kept and the rest deleted. Read-only files are
-	/// skipped. Preview only lists the outcome.
+	/// Walks the whole tree. With the toggle off, files matching any comma-separated string are
+	/// deleted; with it on, matching files are kept and the rest deleted. An empty search string
+	/// deletes nothing. Read-only files are skipped. Preview only lists the outcome.
 	/// </summary>
 	void ProcessFilesDeleteFiles(string a_dir)
 	{
@@ -4870,7 +4881,14 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 			print("parsing DIR count: " + Directory.GetFiles(a_dir).Length);
 		}
 
-		string[] tempStr = Regex.Split(m_fbxManipulationString.text, ",");
+		// Empty strings, from an empty field or a stray comma, would match every file name.
+		string[] tempStr = Regex.Split(m_fbxManipulationString.text, ",").Where(s => s.Length > 0).ToArray();
+
+		if (tempStr.Length == 0)
+		{
+			WriteToConsole("Search string empty, please provide a comma separated string. No files deleted", false, true);
+			return;
+		}
 
 		string filenamesToCull = string.Empty;
 

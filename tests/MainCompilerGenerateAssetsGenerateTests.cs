@@ -34,13 +34,18 @@ public class MainCompilerGenerateAssetsGenerateTests : Scene
     [Fact]
     public void GroundtextureWritesAConfigInTheTextureFolder()
     {
-        Touch("G/g_albedo.tga", "G/g_normal.tga", "G/g_parameter.tga", "G/g_albedo_winter.tga");
+        Touch("G/g_albedo.tga", "G/g_normal.tga", "G/g_parameter.tga", "G/g_albedo_winter.tga", "G/g_albedo_detail_winter.tga", "G/g_normal_detail_winter.tga");
+        Write("thumbnail.jpg", "root");
+        Write("G/thumbnail.jpg", "own");
         // A kuid2 start of range gives its two numbers; the version comes from m_kuidVersionNum.
         Gen("m_kuidSource=<kuid2:12345:2000:3>", "m_dropdownKind=Groundtexture", "m_kuidVersionNum=2", "m_username=Grass", "m_usernameIncNum=true");
         string c = Read("G/config.txt");
         Assert.StartsWith(" kuid <kuid2:12345:2000:2> username \"Grass 1\"", c);
         Assert.Matches(" normal-texture \"g_normal.texture\" (.* )?texture \"g_albedo.texture\"", c);
-        Assert.Matches("} 1 { [^}]*diffuse-texture \"g_albedo_winter.texture\"", c);
+        // The winter container takes the winter albedo and, with no plain winter normal, the default normal.
+        string winter = Regex.Match(c, "} 1 \\{([^}]*)}").Groups[1].Value;
+        Assert.Equal("g_albedo_winter g_normal", string.Join(" ", Regex.Matches(winter, " (?:diffuse|normal)-texture \"(\\w+)\\.texture\"").Cast<Match>().Select(m => m.Groups[1].Value).OrderBy(n => n)));
+        Assert.Equal("own", File.ReadAllText(Path.Combine(D, "G/thumbnail.jpg")));
         Assert.Equal("<kuid2:12345:2000:2> groundtexture Grass 1 ", Read("output/kuidlisting.txt"));
     }
 

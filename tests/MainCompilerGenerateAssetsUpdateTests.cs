@@ -55,12 +55,13 @@ public class MainCompilerGenerateAssetsUpdateTests : Scene
     }
 
     [Theory]
-    [InlineData("false", "keep.txt", "d.txt")]
-    [InlineData("true", "a.fbx", "c.fbx")]
-    public void DeleteFiles(string a_dontDelete, string a_top, string a_sub)
+    [InlineData(".fbx,", "false", "keep.txt", "d.txt")]
+    [InlineData(".fbx", "true", "a.fbx", "c.fbx")]
+    [InlineData("", "false", "a.fbx,keep.txt", "c.fbx,d.txt")]
+    public void DeleteFiles(string a_search, string a_dontDelete, string a_top, string a_sub)
     {
         foreach (string f in new[] { "a.fbx", "keep.txt", "sub.fbx/c.fbx", "sub.fbx/d.txt" }) Write(f, "");
-        Go("files manipulation|m_dropdownFBXManipulation=delete files|m_fbxManipulationString=.fbx|m_dontDeleteIfMatched=" + a_dontDelete);
+        Go("files manipulation|m_dropdownFBXManipulation=delete files|m_fbxManipulationString=" + a_search + "|m_dontDeleteIfMatched=" + a_dontDelete);
         Assert.Equal(a_top, Names(""));
         Assert.Equal(a_sub, Names("sub.fbx"));
     }
@@ -80,12 +81,12 @@ public class MainCompilerGenerateAssetsUpdateTests : Scene
     [InlineData("files|click=m_btnComplie|send=Stop|click=m_btnComplie", "a.im", 1f)]
     public void P4Tools(string a_option, string a_end, float a_progress)
     {
-        foreach (string f in new[] { "kuid 1 2 old/sub/a.im", "kuid2 1 2 3 mid/config.txt", "kuid2 1 2 4 new/config.txt", "kuid 7 8 other/config.txt" }) Write(f, "");
+        foreach (string f in new[] { "kuid 1 2 old/sub/a.im", "kuid2 1 2 3/config.txt", "kuid2 1 2 4 new/config.txt", "kuid 7 8 other/config.txt" }) Write(f, "");
         var tool = Go("P4 Tools|m_internalBuild=true|m_dropdownInternal=find obsolete asset " + a_option);
         string text = Read("obsolete_original_kuids.txt") + "\n";
         Assert.Equal(2, text.Count(c => c == '\n'));
         Assert.Matches("kuid 1 2 old.*" + a_end + "\n", text);
-        Assert.Contains("kuid2 1 2 3 mid", text);
+        Assert.Contains("kuid2 1 2 3", text);
         Assert.Equal(a_progress, tool.m_progressBar.value);
     }
 
