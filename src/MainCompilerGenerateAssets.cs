@@ -541,8 +541,15 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 	/// </summary>
 	void GeneratePreview()
 	{
+		if (m_compiling)
+		{
+			return;
+		}
+
 		m_isPreview = true;
 		Compile();
+		// Compile starts no run on invalid input, and the next run must write to disk.
+		m_isPreview = m_compiling;
 	}
 
 	void InitPreviewWindow()
@@ -2910,6 +2917,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 					{
 						print("texture bit depth: " + TGALoader.lastBitDepth);
 					}
+					Destroy(tex);
 				}
 				else
 				{
@@ -2919,8 +2927,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 					}
 				}
 
-				// lastBitDepth is read even when the load returned null, so it may hold the depth
-				// of the previously loaded image.
+				// lastBitDepth comes from this image's header, even when the load returned null.
 				if (TGALoader.lastBitDepth == 32)
 				{
 					output += "Alpha=" + filenameExcludeExt.ToLower() + extension + "\n";
@@ -2937,6 +2944,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 					{
 						print("texture bit depth: " + img.info.nBitsPerPixel);
 					}
+					Destroy(texture);
 				}
 				else
 				{

@@ -4,7 +4,7 @@ using System.IO;
 
 /// <summary>
 /// Reads uncompressed 24- or 32-bit TGA data only; width and height come from the header, and pixel
-/// rows are taken in file order.
+/// rows are taken in file order. Run-length encoded data gives no texture.
 /// </summary>
 public static class TGALoader
 {
@@ -31,12 +31,21 @@ public static class TGALoader
     /// Loads a Truevision TGA file from a stream
     /// </summary>
     /// <param name="TGAStream">The stream to read from</param>
-    /// <returns>The loaded Texture2d</returns>
+    /// <returns>The loaded Texture2d, or null for run-length encoded data</returns>
     public static Texture2D LoadTGA(Stream TGAStream)
     {
 
         using (var r = new BinaryReader(TGAStream))
         {
+            // Header bytes 0-7 hold the image ID length, whether there is a color map, the image
+            // type, and the color map's first index, entry count and entry size in bits.
+            int idLength = r.ReadByte();
+            bool hasColorMap = r.ReadByte() == 1;
+            int imageType = r.ReadByte();
+            r.ReadUInt16();
+            int colorMapLength = r.ReadUInt16();
+            int colorMapEntryBits = r.ReadByte();
+
             // Skip some header info we don't care about.
             r.BaseStream.Seek(12, SeekOrigin.Begin);
 
@@ -47,8 +56,14 @@ public static class TGALoader
             int bitDepth = r.ReadByte();
             lastBitDepth = bitDepth;
 
-            // Skip a byte of header information we don't care about.
-            r.BaseStream.Seek(1, SeekOrigin.Current);
+            // Skip the last header byte, the image ID and the color map, which lie before the pixels.
+            r.BaseStream.Seek(18 + idLength + (hasColorMap ? colorMapLength * ((colorMapEntryBits + 7) / 8) : 0), SeekOrigin.Begin);
+
+            // Image type 10 is run-length encoded true-color, so its data is not raw pixels.
+            if (imageType == 10)
+            {
+                return null;
+            }
 
             Texture2D tex = new Texture2D(width, height);
             Color32[] pulledColors = new Color32[width * height];
