@@ -1096,6 +1096,8 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 		catch (Exception e)
 		{
 			WriteToConsole("ERROR: " + e.Message, false, true);
+			// The next run's listing must not take this run's entries.
+			m_kuidListingOutput.Clear();
 		}
 
 		m_processing = false;
@@ -4250,11 +4252,14 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 					print("dirCullA Replace KUID/2: " + dirCull);
 				}
 				// Finds the third space after "kuid2" is removed, to cut off the version. For
-				// example, " 1 2 3 rest" is cut to " 1 2". If there are fewer spaces, IndexOf
-				// returns -1 and Substring throws.
+				// example, " 1 2 3 rest" is cut to " 1 2". A name with fewer spaces is kept whole.
 				int pos1 = dirCull.IndexOf(' ');
 				pos1 = dirCull.IndexOf(' ', pos1 + 1);
 				pos1 = dirCull.IndexOf(' ', pos1 + 1);
+				if (pos1 < 0)
+				{
+					pos1 = dirCull.Length;
+				}
 
 				if (m_debug)
 				{
@@ -4329,6 +4334,11 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 				int pos2 = dirCull.IndexOf(' ', pos1 + 1);
 				int pos3 = dirCull.IndexOf(' ', pos2 + 1);
 				int pos4 = dirCull.IndexOf(' ', pos3 + 1);
+				// A name with no version is skipped, as one with version 0 is below.
+				if (pos3 < 0)
+				{
+					continue;
+				}
 				// A name with no text after the version ends with it.
 				if (pos4 < 0)
 				{
@@ -4421,9 +4431,14 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 				{
 					print("dirCullA Replace KUID/2: " + dirCull);
 				}
+				// A name with fewer spaces is kept whole.
 				int pos1 = dirCull.IndexOf(' ');
 				pos1 = dirCull.IndexOf(' ', pos1 + 1);
 				pos1 = dirCull.IndexOf(' ', pos1 + 1);
+				if (pos1 < 0)
+				{
+					pos1 = dirCull.Length;
+				}
 
 				if (m_debug)
 				{
@@ -4514,6 +4529,11 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 				int pos2 = dirCull.IndexOf(' ', pos1 + 1);
 				int pos3 = dirCull.IndexOf(' ', pos2 + 1);
 				int pos4 = dirCull.IndexOf(' ', pos3 + 1);
+				// A name with no version is skipped, as one with version 0 is below.
+				if (pos3 < 0)
+				{
+					continue;
+				}
 				// A name with no text after the version ends with it.
 				if (pos4 < 0)
 				{

@@ -81,7 +81,7 @@ public class MainCompilerGenerateAssetsUpdateTests : Scene
     [InlineData("files|click=m_btnComplie|send=Stop|click=m_btnComplie", "a.im", 1f)]
     public void P4Tools(string a_option, string a_end, float a_progress)
     {
-        foreach (string f in new[] { "kuid 1 2 old/sub/a.im", "kuid2 1 2 3/config.txt", "kuid2 1 2 4 new/config.txt", "kuid 7 8 other/config.txt" }) Write(f, "");
+        foreach (string f in new[] { "kuid 1 2 old/sub/a.im", "kuid2 1 2 3/config.txt", "kuid2 1 2 4 new/config.txt", "kuid 7 8 other/config.txt", "kuid2 9 9/config.txt" }) Write(f, "");
         var tool = Go("P4 Tools|m_internalBuild=true|m_dropdownInternal=find obsolete asset " + a_option);
         string text = Read("obsolete_original_kuids.txt") + "\n";
         Assert.Equal(2, text.Count(c => c == '\n'));
