@@ -36,8 +36,8 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 	public static MainCompilerGenerateAssets Instance { get; set; }    // singleton
 	
 	/// <summary>
-	/// Blocks a second Compile while a run is in progress. It is cleared only at the end of
-	/// ProcessCompile or on the missing-directory exit.
+	/// Blocks a second Compile while a run is in progress. It is cleared at the end of
+	/// ProcessCompile, on the missing-directory exit, or by Stop.
 	/// </summary>
 	bool m_compiling = false;
 	/// <summary>
@@ -541,8 +541,15 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 	/// </summary>
 	void GeneratePreview()
 	{
+		if (m_compiling)
+		{
+			return;
+		}
+
 		m_isPreview = true;
 		Compile();
+		// Compile starts no run on invalid input, and the next run must write to disk.
+		m_isPreview = m_compiling;
 	}
 
 	void InitPreviewWindow()
@@ -824,113 +831,172 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 	public bool m_processingFunc = false;
 	/// <summary>
 	/// Dispatches on the primary dropdown caption. Every branch except the P4 file pass runs
-	/// synchronously, so m_processing is cleared only after the work is done.
+	/// synchronously, so m_processing is cleared only after the work is done. An exception ends the
+	/// branch and is written to the console, and m_processing is still cleared.
 	/// </summary>
 	IEnumerator ProcessDirectory(string a_dir)
 	{
-		if (m_dropdownPrimary.captionText.text.ToLower() == "generate config.txt")
+		try
 		{
-			WriteToConsole("\n\nROOT DIR: " + a_dir, false, true);
-			if (m_debug)
+			if (m_dropdownPrimary.captionText.text.ToLower() == "generate config.txt")
 			{
-				print("parsing ROOT DIR count: " + Directory.GetFiles(a_dir).Length);
-			}
-			// This becomes true once any file anywhere in the tree yields a lod0n mesh. It only
-			// decides whether the naming help message is shown.
-			bool isFBX = false;
-			if (m_dropdownKind.captionText.text.ToLower() == "scenery")
-			{
-				// Names without paths, so the per-file pass can find sibling LOD files of the same
-				// mesh.
-				List<string> allFilesInDir = new List<string>();
-
-				foreach (string filename in Directory.GetFiles(a_dir))
+				WriteToConsole("\n\nROOT DIR: " + a_dir, false, true);
+				if (m_debug)
 				{
-					string filenameExcDir = filename.Substring(filename.LastIndexOf(Path.DirectorySeparatorChar) + 1);
-					allFilesInDir.Add(filenameExcDir);
-					WriteToConsole("File found in directory: " + filenameExcDir, false, true);
+					print("parsing ROOT DIR count: " + Directory.GetFiles(a_dir).Length);
 				}
-
-				foreach (string filename in Directory.GetFiles(a_dir))
+				// This becomes true once any file anywhere in the tree yields a lod0n mesh. It only
+				// decides whether the naming help message is shown.
+				bool isFBX = false;
+				if (m_dropdownKind.captionText.text.ToLower() == "scenery")
 				{
-					bool found = ProcessFilesForConfigSettingsScenery(filename, a_dir, allFilesInDir);
+					// Names without paths, so the per-file pass can find sibling LOD files of the same
+					// mesh.
+					List<string> allFilesInDir = new List<string>();
 
-					if (!isFBX)
-					{
-						isFBX = found;
-					}
-				}
-
-				// AllDirectories visits nested folders too, including any output folder created by
-				// an earlier run.
-				foreach (string dir in Directory.GetDirectories(a_dir, "*.*", SearchOption.AllDirectories))
-				{
-					WriteToConsole("\n\nDIR: " + dir, false, true);
-					if (m_debug)
-					{
-						print("parsing DIR count: " + Directory.GetFiles(dir).Length);
-					}
-
-					allFilesInDir.Clear();
-
-					foreach (string filename in Directory.GetFiles(dir))
+					foreach (string filename in Directory.GetFiles(a_dir))
 					{
 						string filenameExcDir = filename.Substring(filename.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 						allFilesInDir.Add(filenameExcDir);
 						WriteToConsole("File found in directory: " + filenameExcDir, false, true);
 					}
 
-					foreach (string filename in Directory.GetFiles(dir))
+					foreach (string filename in Directory.GetFiles(a_dir))
 					{
-						bool found = ProcessFilesForConfigSettingsScenery(filename, dir, allFilesInDir);
+						bool found = ProcessFilesForConfigSettingsScenery(filename, a_dir, allFilesInDir);
 
 						if (!isFBX)
 						{
 							isFBX = found;
 						}
 					}
-				}
 
-				if (!isFBX)
-				{
-					WriteToConsole("\n\nCouldn't find any FBX files with suffix 'lod0n' or greater (meaning lod1n, lod2n, lod3n ...etc). You must use 'lodXn' for your FBX filename suffix.\n\n", false, true);
-				}
-
-				CreateDirectory(m_outputDir);
-				if (!m_isPreview)
-				{
-					WriteToConsole("kuid listing output to " + m_outputDir, false, true);
-					// The listing has one line per generated asset: kuid, kind and username
-					// separated by tabs. It is skipped in preview mode.
-					StreamWriter writer = new StreamWriter(m_outputDir + @"\kuidlisting.txt");
-
-					for (int i = 0; i < m_kuidListingOutput.Count; i++)
+					// AllDirectories visits nested folders too, including any output folder created by
+					// an earlier run.
+					foreach (string dir in Directory.GetDirectories(a_dir, "*.*", SearchOption.AllDirectories))
 					{
-						string write = m_kuidListingOutput[i].m_kuid + "\t" + m_kuidListingOutput[i].m_kind + "\t" + m_kuidListingOutput[i].m_username;
-						writer.WriteLine(write);
+						WriteToConsole("\n\nDIR: " + dir, false, true);
+						if (m_debug)
+						{
+							print("parsing DIR count: " + Directory.GetFiles(dir).Length);
+						}
+
+						allFilesInDir.Clear();
+
+						foreach (string filename in Directory.GetFiles(dir))
+						{
+							string filenameExcDir = filename.Substring(filename.LastIndexOf(Path.DirectorySeparatorChar) + 1);
+							allFilesInDir.Add(filenameExcDir);
+							WriteToConsole("File found in directory: " + filenameExcDir, false, true);
+						}
+
+						foreach (string filename in Directory.GetFiles(dir))
+						{
+							bool found = ProcessFilesForConfigSettingsScenery(filename, dir, allFilesInDir);
+
+							if (!isFBX)
+							{
+								isFBX = found;
+							}
+						}
 					}
-					
-					writer.Close();
+
+					if (!isFBX)
+					{
+						WriteToConsole("\n\nCouldn't find any FBX files with suffix 'lod0n' or greater (meaning lod1n, lod2n, lod3n ...etc). You must use 'lodXn' for your FBX filename suffix.\n\n", false, true);
+					}
+
+					CreateDirectory(m_outputDir);
+					if (!m_isPreview)
+					{
+						WriteToConsole("kuid listing output to " + m_outputDir, false, true);
+						// The listing has one line per generated asset: kuid, kind and username
+						// separated by tabs. It is skipped in preview mode.
+						StreamWriter writer = new StreamWriter(m_outputDir + @"\kuidlisting.txt");
+
+						for (int i = 0; i < m_kuidListingOutput.Count; i++)
+						{
+							string write = m_kuidListingOutput[i].m_kuid + "\t" + m_kuidListingOutput[i].m_kind + "\t" + m_kuidListingOutput[i].m_username;
+							writer.WriteLine(write);
+						}
+						
+						writer.Close();
+					}
+					// Cleared so the next run does not repeat this run's entries.
+					m_kuidListingOutput.Clear();
 				}
-				// Cleared so the next run does not repeat this run's entries.
-				m_kuidListingOutput.Clear();
+				else if(m_dropdownKind.captionText.text.ToLower() == "groundtexture")
+				{
+					bool isGround = false;
+
+					List<string> allFilesInDir = new List<string>();
+
+					foreach (string filename in Directory.GetFiles(a_dir))
+					{
+						string filenameExcDir = filename.Substring(filename.LastIndexOf(Path.DirectorySeparatorChar) + 1);
+						allFilesInDir.Add(filenameExcDir);
+						WriteToConsole("File found in directory: " + filenameExcDir, false, true);
+					}
+
+					// Each folder that holds textures produces one ground-texture asset.
+					isGround = ProcessFilesForConfigSettingsGroundTextures(a_dir, allFilesInDir);
+					
+					foreach (string dir in Directory.GetDirectories(a_dir, "*.*", SearchOption.AllDirectories))
+					{
+						WriteToConsole("\n\nDIR: " + dir, false, true);
+						if (m_debug)
+						{
+							print("parsing DIR count: " + Directory.GetFiles(dir).Length);
+						}
+
+						allFilesInDir.Clear();
+
+						foreach (string filename in Directory.GetFiles(dir))
+						{
+							string filenameExcDir = filename.Substring(filename.LastIndexOf(Path.DirectorySeparatorChar) + 1);
+							allFilesInDir.Add(filenameExcDir);
+							WriteToConsole("File found in directory: " + filenameExcDir, false, true);
+						}
+
+						isGround = ProcessFilesForConfigSettingsGroundTextures(dir, allFilesInDir);
+					}
+
+					CreateDirectory(m_outputDir);
+					if (!m_isPreview)
+					{
+						WriteToConsole("kuid listing output to " + m_outputDir, false, true);
+						StreamWriter writer = new StreamWriter(m_outputDir + @"\kuidlisting.txt");
+
+						for (int i = 0; i < m_kuidListingOutput.Count; i++)
+						{
+							string write = m_kuidListingOutput[i].m_kuid + "\t" + m_kuidListingOutput[i].m_kind + "\t" + m_kuidListingOutput[i].m_username;
+							writer.WriteLine(write);
+						}
+
+						writer.Close();
+					}
+					m_kuidListingOutput.Clear();
+				}
+				else if (m_dropdownKind.captionText.text.ToLower() == "mesh")
+				{
+					// Mesh kind builds one config for the whole tree and writes its own listing.
+					ProcessFilesForConfigSettingsMesh(a_dir);
+				}
 			}
-			else if(m_dropdownKind.captionText.text.ToLower() == "groundtexture")
+			else if (m_dropdownPrimary.captionText.text.ToLower() == "generate metadata.txt")
 			{
-				bool isGround = false;
-
-				List<string> allFilesInDir = new List<string>();
-
+				// Only the last file's result survives, and the value is not read afterwards.
+				bool isFBX = false;
+				WriteToConsole("\n\nROOT DIR: " + a_dir, false, true);
+				if (m_debug)
+				{
+					print("parsing ROOT DIR count: " + Directory.GetFiles(a_dir).Length);
+				}
 				foreach (string filename in Directory.GetFiles(a_dir))
 				{
-					string filenameExcDir = filename.Substring(filename.LastIndexOf(Path.DirectorySeparatorChar) + 1);
-					allFilesInDir.Add(filenameExcDir);
-					WriteToConsole("File found in directory: " + filenameExcDir, false, true);
+					isFBX = ProcessFilesForMetadataSettings(filename, a_dir);
 				}
 
-				// Each folder that holds textures produces one ground-texture asset.
-				isGround = ProcessFilesForConfigSettingsGroundTextures(a_dir, allFilesInDir);
-				
 				foreach (string dir in Directory.GetDirectories(a_dir, "*.*", SearchOption.AllDirectories))
 				{
 					WriteToConsole("\n\nDIR: " + dir, false, true);
@@ -938,149 +1004,100 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 					{
 						print("parsing DIR count: " + Directory.GetFiles(dir).Length);
 					}
-
-					allFilesInDir.Clear();
-
 					foreach (string filename in Directory.GetFiles(dir))
 					{
-						string filenameExcDir = filename.Substring(filename.LastIndexOf(Path.DirectorySeparatorChar) + 1);
-						allFilesInDir.Add(filenameExcDir);
-						WriteToConsole("File found in directory: " + filenameExcDir, false, true);
+						isFBX = ProcessFilesForMetadataSettings(filename, dir);
 					}
-
-					isGround = ProcessFilesForConfigSettingsGroundTextures(dir, allFilesInDir);
+				}
+			}
+			else if (m_dropdownPrimary.captionText.text.ToLower() == "generate texture.txt")
+			{
+				WriteToConsole("\n\nROOT DIR: " + a_dir, false, true);
+				if (m_debug)
+				{
+					print("parsing ROOT DIR count: " + Directory.GetFiles(a_dir).Length);
+				}
+				foreach (string filename in Directory.GetFiles(a_dir))
+				{
+					ProcessFilesForTextureSettings(filename, a_dir);
 				}
 
-				CreateDirectory(m_outputDir);
-				if (!m_isPreview)
+				foreach (string dir in Directory.GetDirectories(a_dir, "*.*", SearchOption.AllDirectories))
 				{
-					WriteToConsole("kuid listing output to " + m_outputDir, false, true);
-					StreamWriter writer = new StreamWriter(m_outputDir + @"\kuidlisting.txt");
-
-					for (int i = 0; i < m_kuidListingOutput.Count; i++)
+					WriteToConsole("\n\nDIR: " + dir, false, true);
+					if (m_debug)
 					{
-						string write = m_kuidListingOutput[i].m_kuid + "\t" + m_kuidListingOutput[i].m_kind + "\t" + m_kuidListingOutput[i].m_username;
-						writer.WriteLine(write);
+						print("parsing DIR count: " + Directory.GetFiles(dir).Length);
 					}
-
-					writer.Close();
+					foreach (string filename in Directory.GetFiles(dir))
+					{
+						ProcessFilesForTextureSettings(filename, dir);
+					}
 				}
-				m_kuidListingOutput.Clear();
 			}
-			else if (m_dropdownKind.captionText.text.ToLower() == "mesh")
+			else if (m_dropdownPrimary.captionText.text.ToLower() == "update config.txt")
 			{
-				// Mesh kind builds one config for the whole tree and writes its own listing.
-				ProcessFilesForConfigSettingsMesh(a_dir);
-			}
-		}
-		else if (m_dropdownPrimary.captionText.text.ToLower() == "generate metadata.txt")
-		{
-			// Only the last file's result survives, and the value is not read afterwards.
-			bool isFBX = false;
-			WriteToConsole("\n\nROOT DIR: " + a_dir, false, true);
-			if (m_debug)
-			{
-				print("parsing ROOT DIR count: " + Directory.GetFiles(a_dir).Length);
-			}
-			foreach (string filename in Directory.GetFiles(a_dir))
-			{
-				isFBX = ProcessFilesForMetadataSettings(filename, a_dir);
-			}
-
-			foreach (string dir in Directory.GetDirectories(a_dir, "*.*", SearchOption.AllDirectories))
-			{
-				WriteToConsole("\n\nDIR: " + dir, false, true);
+				WriteToConsole("\n\nROOT DIR: " + a_dir, false, true);
 				if (m_debug)
 				{
-					print("parsing DIR count: " + Directory.GetFiles(dir).Length);
+					print("parsing ROOT DIR count: " + Directory.GetFiles(a_dir).Length);
 				}
-				foreach (string filename in Directory.GetFiles(dir))
+				foreach (string filename in Directory.GetFiles(a_dir))
 				{
-					isFBX = ProcessFilesForMetadataSettings(filename, dir);
+					ProcessFilesUpdateConfigs(filename, a_dir);
 				}
-			}
-		}
-		else if (m_dropdownPrimary.captionText.text.ToLower() == "generate texture.txt")
-		{
-			WriteToConsole("\n\nROOT DIR: " + a_dir, false, true);
-			if (m_debug)
-			{
-				print("parsing ROOT DIR count: " + Directory.GetFiles(a_dir).Length);
-			}
-			foreach (string filename in Directory.GetFiles(a_dir))
-			{
-				ProcessFilesForTextureSettings(filename, a_dir);
-			}
 
-			foreach (string dir in Directory.GetDirectories(a_dir, "*.*", SearchOption.AllDirectories))
-			{
-				WriteToConsole("\n\nDIR: " + dir, false, true);
-				if (m_debug)
+				foreach (string dir in Directory.GetDirectories(a_dir, "*.*", SearchOption.AllDirectories))
 				{
-					print("parsing DIR count: " + Directory.GetFiles(dir).Length);
+					WriteToConsole("\n\nDIR: " + dir, false, true);
+					if (m_debug)
+					{
+						print("parsing DIR count: " + Directory.GetFiles(dir).Length);
+					}
+					foreach (string filename in Directory.GetFiles(dir))
+					{
+						ProcessFilesUpdateConfigs(filename, dir);
+					}
 				}
-				foreach (string filename in Directory.GetFiles(dir))
+			}
+			else if (m_dropdownPrimary.captionText.text.ToLower() == "p4 tools")
+			{
+				if (m_dropdownInternal.captionText.text.ToLower().Contains("folders"))
 				{
-					ProcessFilesForTextureSettings(filename, dir);
+					// find source
+					ProcessFilesP4FindObsoleteAssets(a_dir);
+				}
+				else if(m_dropdownInternal.captionText.text.ToLower().Contains("files") && !m_processingFunc)
+				{
+					// previous kuid source removals
+					m_processingFunc = true;
+					StartCoroutine(ProcessFilesP4PrevKuidRemovalLines(a_dir));
+				}
+			}
+			else if (m_dropdownPrimary.captionText.text.ToLower() == "files manipulation")
+			{
+				if (m_dropdownFBXManipulation.captionText.text.ToLower() == "split .fbx into 2 folders")
+				{
+					ProcessFilesFBXManipulationSplit(a_dir);
+				}
+				else if (m_dropdownFBXManipulation.captionText.text.ToLower() == "delete files")
+				{
+					ProcessFilesDeleteFiles(a_dir);
+				}
+			}
+			else if(m_dropdownPrimary.captionText.text.ToLower() == "kuid manipulation")
+			{
+				if (m_dropdownKUIDManipulation.captionText.text.ToLower() == "export kuids not in both lists")
+				{
+					ProcessFilesKUIDManipulationNotInBothLists(a_dir);
 				}
 			}
 		}
-		else if (m_dropdownPrimary.captionText.text.ToLower() == "update config.txt")
+		catch (Exception e)
 		{
-			WriteToConsole("\n\nROOT DIR: " + a_dir, false, true);
-			if (m_debug)
-			{
-				print("parsing ROOT DIR count: " + Directory.GetFiles(a_dir).Length);
-			}
-			foreach (string filename in Directory.GetFiles(a_dir))
-			{
-				ProcessFilesUpdateConfigs(filename, a_dir);
-			}
-
-			foreach (string dir in Directory.GetDirectories(a_dir, "*.*", SearchOption.AllDirectories))
-			{
-				WriteToConsole("\n\nDIR: " + dir, false, true);
-				if (m_debug)
-				{
-					print("parsing DIR count: " + Directory.GetFiles(dir).Length);
-				}
-				foreach (string filename in Directory.GetFiles(dir))
-				{
-					ProcessFilesUpdateConfigs(filename, dir);
-				}
-			}
-		}
-		else if (m_dropdownPrimary.captionText.text.ToLower() == "p4 tools")
-		{
-			if (m_dropdownInternal.captionText.text.ToLower().Contains("folders"))
-			{
-				// find source
-				ProcessFilesP4FindObsoleteAssets(a_dir);
-			}
-			else if(m_dropdownInternal.captionText.text.ToLower().Contains("files") && !m_processingFunc)
-			{
-				// previous kuid source removals
-				m_processingFunc = true;
-				StartCoroutine(ProcessFilesP4PrevKuidRemovalLines(a_dir));
-			}
-		}
-		else if (m_dropdownPrimary.captionText.text.ToLower() == "files manipulation")
-		{
-			if (m_dropdownFBXManipulation.captionText.text.ToLower() == "split .fbx into 2 folders")
-			{
-				ProcessFilesFBXManipulationSplit(a_dir);
-			}
-			else if (m_dropdownFBXManipulation.captionText.text.ToLower() == "delete files")
-			{
-				ProcessFilesDeleteFiles(a_dir);
-			}
-		}
-		else if(m_dropdownPrimary.captionText.text.ToLower() == "kuid manipulation")
-		{
-			if (m_dropdownKUIDManipulation.captionText.text.ToLower() == "export kuids not in both lists")
-			{
-				ProcessFilesKUIDManipulationNotInBothLists(a_dir);
-			}
+			WriteToConsole("ERROR: " + e.Message, false, true);
+			// The next run's listing must not take this run's entries.
+			m_kuidListingOutput.Clear();
 		}
 
 		m_processing = false;
@@ -1531,11 +1548,11 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 						WriteToConsole("Contains \"albedo\" and \"detail\" and \"winter\" so write -> albedo-detail-texture: " + filename, false, true);
 					}
 
-					// If there is no winter albedo, every albedo name, including the default one,
-					// is written as this container's diffuse texture.
+					// If there is no winter albedo, the default albedo is written as this
+					// container's diffuse texture. Detail and snow files never are.
 					if (hasAlbedoWinter)
 					{
-						if (filename.ToLower().Contains("albedo") && filename.ToLower().Contains("winter"))
+						if (filename.ToLower().Contains("albedo") && filename.ToLower().Contains("winter") && !filename.ToLower().Contains("detail"))
 						{
 							output += "\t\t\tdiffuse-texture\t\t\"" + filename + "\"\n";
 							WriteToConsole("Contains \"albedo\" and \"winter\" so write -> diffuse-texture: " + filename, false, true);
@@ -1543,7 +1560,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 					}
 					else
 					{
-						if (filename.ToLower().Contains("albedo"))
+						if (filename.ToLower().Contains("albedo") && !filename.ToLower().Contains("detail") && !filename.ToLower().Contains("snow"))
 						{
 							output += "\t\t\tdiffuse-texture\t\t\"" + filename + "\"\n";
 							WriteToConsole("Contains \"albedo\" so write -> diffuse-texture: " + filename, false, true);
@@ -1558,7 +1575,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 
 					if (hasNormalWinter)
 					{
-						if (filename.ToLower().Contains("normal") && filename.ToLower().Contains("winter"))
+						if (filename.ToLower().Contains("normal") && filename.ToLower().Contains("winter") && !filename.ToLower().Contains("detail"))
 						{
 							output += "\t\t\tnormal-texture\t\t\"" + filename + "\"\n";
 							WriteToConsole("Contains \"normal\" and \"winter\" so write -> normal-texture: " + filename, false, true);
@@ -1566,7 +1583,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 					}
 					else
 					{
-						if (filename.ToLower().Contains("normal"))
+						if (filename.ToLower().Contains("normal") && !filename.ToLower().Contains("detail") && !filename.ToLower().Contains("snow"))
 						{
 							output += "\t\t\tnormal-texture\t\t\"" + filename + "\"\n";
 							WriteToConsole("Contains \"normal\" so write -> normal-texture: " + filename, false, true);
@@ -1583,7 +1600,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 					}
 					else
 					{
-						if (filename.ToLower().Contains("parameter"))
+						if (filename.ToLower().Contains("parameter") && !filename.ToLower().Contains("snow"))
 						{
 							output += "\t\t\tparameters-texture\t\t\"" + filename + "\"\n";
 							WriteToConsole("Contains \"parameter\" so write -> parameters-texture: " + filename, false, true);
@@ -1658,7 +1675,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 
 					if (hasAlbedoSnow)
 					{
-						if (filename.ToLower().Contains("albedo") && filename.ToLower().Contains("snow"))
+						if (filename.ToLower().Contains("albedo") && filename.ToLower().Contains("snow") && !filename.ToLower().Contains("detail"))
 						{
 							output += "\t\t\tdiffuse-texture\t\t\"" + filename + "\"\n";
 							WriteToConsole("Contains \"albedo\" and \"detail\" and \"winter\" so write -> diffuse-texture: " + filename, false, true);
@@ -1666,7 +1683,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 					}
 					else
 					{
-						if (filename.ToLower().Contains("albedo"))
+						if (filename.ToLower().Contains("albedo") && !filename.ToLower().Contains("detail") && !filename.ToLower().Contains("winter"))
 						{
 							output += "\t\t\tdiffuse-texture\t\t\"" + filename + "\"\n";
 							WriteToConsole("Contains \"albedo\" so write -> diffuse-texture: " + filename, false, true);
@@ -1681,7 +1698,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 
 					if (hasNormalSnow)
 					{
-						if (filename.ToLower().Contains("normal") && filename.ToLower().Contains("snow"))
+						if (filename.ToLower().Contains("normal") && filename.ToLower().Contains("snow") && !filename.ToLower().Contains("detail"))
 						{
 							output += "\t\t\tnormal-texture\t\t\"" + filename + "\"\n";
 							WriteToConsole("Contains \"normal\" and \"snow\" so write -> normal-texture: " + filename, false, true);
@@ -1689,7 +1706,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 					}
 					else
 					{
-						if (filename.ToLower().Contains("normal"))
+						if (filename.ToLower().Contains("normal") && !filename.ToLower().Contains("detail") && !filename.ToLower().Contains("winter"))
 						{
 							output += "\t\t\tnormal-texture\t\t\"" + filename + "\"\n";
 							WriteToConsole("Contains \"normal\" so write -> normal-texture: " + filename, false, true);
@@ -1706,7 +1723,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 					}
 					else
 					{
-						if (filename.ToLower().Contains("parameter"))
+						if (filename.ToLower().Contains("parameter") && !filename.ToLower().Contains("winter"))
 						{
 							output += "\t\t\tparameters-texture\t\t\"" + filename + "\"\n";
 							WriteToConsole("Contains \"parameter\" so write -> tparameters-texture: " + filename, false, true);
@@ -1795,7 +1812,8 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 			string outputDir2 = dir + @"\";
 			CreateDirectory(outputDir2);
 			WriteToFile(outputDir2 + @"\config.txt", output);
-			CreateThumbnail(m_directoryStr, @"thumbnail.jpg", outputDir2);
+			// A folder keeps its own thumbnail.jpg. Only a folder without one gets the root's.
+			CreateThumbnail(File.Exists(dir + @"\thumbnail.jpg") ? dir : m_directoryStr, @"thumbnail.jpg", outputDir2);
 
 			WriteToConsole("Finished " + dir, false, true);
 
@@ -2901,6 +2919,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 					{
 						print("texture bit depth: " + TGALoader.lastBitDepth);
 					}
+					Destroy(tex);
 				}
 				else
 				{
@@ -2910,8 +2929,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 					}
 				}
 
-				// lastBitDepth is read even when the load returned null, so it may hold the depth
-				// of the previously loaded image.
+				// lastBitDepth comes from this image's header, even when the load returned null.
 				if (TGALoader.lastBitDepth == 32)
 				{
 					output += "Alpha=" + filenameExcludeExt.ToLower() + extension + "\n";
@@ -2928,6 +2946,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 					{
 						print("texture bit depth: " + img.info.nBitsPerPixel);
 					}
+					Destroy(texture);
 				}
 				else
 				{
@@ -4233,11 +4252,14 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 					print("dirCullA Replace KUID/2: " + dirCull);
 				}
 				// Finds the third space after "kuid2" is removed, to cut off the version. For
-				// example, " 1 2 3 rest" is cut to " 1 2". If there are fewer spaces, IndexOf
-				// returns -1 and Substring throws.
+				// example, " 1 2 3 rest" is cut to " 1 2". A name with fewer spaces is kept whole.
 				int pos1 = dirCull.IndexOf(' ');
 				pos1 = dirCull.IndexOf(' ', pos1 + 1);
 				pos1 = dirCull.IndexOf(' ', pos1 + 1);
+				if (pos1 < 0)
+				{
+					pos1 = dirCull.Length;
+				}
 
 				if (m_debug)
 				{
@@ -4285,7 +4307,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 						if (addIt)
 						{
 							addedKuids.Add(dirCull);
-							output += a_dir + dirCull + @"\" + "\n";
+							output += dir + @"\" + "\n";
 						}
 					}
 				}
@@ -4312,6 +4334,16 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 				int pos2 = dirCull.IndexOf(' ', pos1 + 1);
 				int pos3 = dirCull.IndexOf(' ', pos2 + 1);
 				int pos4 = dirCull.IndexOf(' ', pos3 + 1);
+				// A name with no version is skipped, as one with version 0 is below.
+				if (pos3 < 0)
+				{
+					continue;
+				}
+				// A name with no text after the version ends with it.
+				if (pos4 < 0)
+				{
+					pos4 = dirCull.Length;
+				}
 
 				int versionDif = pos4 - pos3;
 				int kuidComparisonDif = pos3 - pos1;
@@ -4334,7 +4366,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 					if (allKuids[d].ToLower().Contains(kuidComparison + " " + (versionInt + 1)))
 					{
 						addedKuids.Add(dirCull);
-						output += a_dir + dirCull + @"\" + "\n";
+						output += dir + @"\" + "\n";
 					}
 				}
 			}
@@ -4399,9 +4431,14 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 				{
 					print("dirCullA Replace KUID/2: " + dirCull);
 				}
+				// A name with fewer spaces is kept whole.
 				int pos1 = dirCull.IndexOf(' ');
 				pos1 = dirCull.IndexOf(' ', pos1 + 1);
 				pos1 = dirCull.IndexOf(' ', pos1 + 1);
+				if (pos1 < 0)
+				{
+					pos1 = dirCull.Length;
+				}
 
 				if (m_debug)
 				{
@@ -4492,6 +4529,16 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 				int pos2 = dirCull.IndexOf(' ', pos1 + 1);
 				int pos3 = dirCull.IndexOf(' ', pos2 + 1);
 				int pos4 = dirCull.IndexOf(' ', pos3 + 1);
+				// A name with no version is skipped, as one with version 0 is below.
+				if (pos3 < 0)
+				{
+					continue;
+				}
+				// A name with no text after the version ends with it.
+				if (pos4 < 0)
+				{
+					pos4 = dirCull.Length;
+				}
 
 				int versionDif = pos4 - pos3;
 				// Negative spans are clamped to 0 so Substring gets a valid length when the name
@@ -4849,9 +4896,9 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Walks the whole tree. With the toggle on, files matching any comma-separated string are
-	/// deleted; with it off, matching files are kept and the rest deleted. Read-only files are
-	/// skipped. Preview only lists the outcome.
+	/// Walks the whole tree. With the toggle off, files matching any comma-separated string are
+	/// deleted; with it on, matching files are kept and the rest deleted. An empty search string
+	/// deletes nothing. Read-only files are skipped. Preview only lists the outcome.
 	/// </summary>
 	void ProcessFilesDeleteFiles(string a_dir)
 	{
@@ -4862,7 +4909,14 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 			print("parsing DIR count: " + Directory.GetFiles(a_dir).Length);
 		}
 
-		string[] tempStr = Regex.Split(m_fbxManipulationString.text, ",");
+		// Empty strings, from an empty field or a stray comma, would match every file name.
+		string[] tempStr = Regex.Split(m_fbxManipulationString.text, ",").Where(s => s.Length > 0).ToArray();
+
+		if (tempStr.Length == 0)
+		{
+			WriteToConsole("Search string empty, please provide a comma separated string. No files deleted", false, true);
+			return;
+		}
 
 		string filenamesToCull = string.Empty;
 
@@ -5016,6 +5070,8 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 	void Stop()
 	{
 		StopAllCoroutines();
+		m_compiling = false;
+		m_processingFunc = false;
 		WriteToConsole("Processing ...STOPPED", false, true);
 	}
 

@@ -34,13 +34,18 @@ public class MainCompilerGenerateAssetsGenerateTests : Scene
     [Fact]
     public void GroundtextureWritesAConfigInTheTextureFolder()
     {
-        Touch("G/g_albedo.tga", "G/g_normal.tga", "G/g_parameter.tga", "G/g_albedo_winter.tga");
+        Touch("G/g_albedo.tga", "G/g_normal.tga", "G/g_parameter.tga", "G/g_albedo_winter.tga", "G/g_albedo_detail_winter.tga", "G/g_normal_detail_winter.tga");
+        Write("thumbnail.jpg", "root");
+        Write("G/thumbnail.jpg", "own");
         // A kuid2 start of range gives its two numbers; the version comes from m_kuidVersionNum.
         Gen("m_kuidSource=<kuid2:12345:2000:3>", "m_dropdownKind=Groundtexture", "m_kuidVersionNum=2", "m_username=Grass", "m_usernameIncNum=true");
         string c = Read("G/config.txt");
         Assert.StartsWith(" kuid <kuid2:12345:2000:2> username \"Grass 1\"", c);
         Assert.Matches(" normal-texture \"g_normal.texture\" (.* )?texture \"g_albedo.texture\"", c);
-        Assert.Matches("} 1 { [^}]*diffuse-texture \"g_albedo_winter.texture\"", c);
+        // The winter container takes the winter albedo and, with no plain winter normal, the default normal.
+        string winter = Regex.Match(c, "} 1 \\{([^}]*)}").Groups[1].Value;
+        Assert.Equal("g_albedo_winter g_normal", string.Join(" ", Regex.Matches(winter, " (?:diffuse|normal)-texture \"(\\w+)\\.texture\"").Cast<Match>().Select(m => m.Groups[1].Value).OrderBy(n => n)));
+        Assert.Equal("own", File.ReadAllText(Path.Combine(D, "G/thumbnail.jpg")));
         Assert.Equal("<kuid2:12345:2000:2> groundtexture Grass 1 ", Read("output/kuidlisting.txt"));
     }
 
@@ -85,6 +90,13 @@ public class MainCompilerGenerateAssetsGenerateTests : Scene
         Assert.Equal("Primary=24_albedo.tga Tile=t AlphaHint=masked " + end, Read("24_Albedo.texture.txt"));
         Assert.Equal("Primary=b_normal.bmp Alpha=b_normal.bmp Tile=t NormalMapHint=normalmap ModifyMap=flipgreen " + end, Read("b_normal.texture.txt"));
         Assert.Equal("Primary=p.png Tile=t " + end, Read("p.texture.txt"));
+    }
+
+    [Fact]
+    public void AnExceptionEndsTheRunWithItsMessage()
+    {
+        Touch("A_lod0n.fbx");
+        Assert.Matches("ERROR: .*\nProcessing ...DONE", Gen("m_kuidSource=<kuid:12345:1000>", "m_kuidVersionNum=abc").m_console.text);
     }
 
     [Theory]
