@@ -231,7 +231,11 @@ public class MainCompilerGenerateNewBuildScripts : MonoBehaviour
 
 					// First pass only finds the id; if several lines match, the last one wins and
 					// it is empty when none match.
-					StreamReader sr = new StreamReader(filename);
+					// A script that cannot be opened is skipped with its message, so m_processing is
+					// still cleared.
+					StreamReader sr;
+					try { sr = new StreamReader(filename); }
+					catch (Exception e) { WriteToConsole(e.Message); continue; }
 					while (sr.EndOfStream == false)
 					{
 						string line = sr.ReadLine();

@@ -193,7 +193,11 @@ public class MainCompilerGenerateNewBuildScripts2 : MonoBehaviour
 
 				if (filename.ToLower().Contains (".txt") || filename.ToLower().Contains (".rtf"))
 				{
-					StreamReader sr = new StreamReader(filename);
+					// A script that cannot be opened is skipped with its message, so m_processing is
+					// still cleared.
+					StreamReader sr;
+					try { sr = new StreamReader(filename); }
+					catch (Exception e) { WriteToConsole(e.Message); continue; }
 					sr.Close();
 
 					sr = new StreamReader(filename);

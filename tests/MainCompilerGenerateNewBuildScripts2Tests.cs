@@ -32,4 +32,20 @@ public class MainCompilerGenerateNewBuildScripts2Tests : Scene
         }
         Assert.False(Directory.Exists(missing));
     }
+
+    [Fact]
+    public void ALockedScriptIsSkippedAndTheRunEnds()
+    {
+        Write("scripts/build.txt", "keep this\n");
+        string locked = Write("scripts/locked.txt", "keep that\n");
+
+        // Held open without sharing, as another program may hold it.
+        using (new FileStream(locked, FileMode.Open, FileAccess.Read, FileShare.None))
+        {
+            Run<MainCompilerGenerateNewBuildScripts2>("m_debug=false", "m_directorySource=" + D);
+        }
+
+        Assert.Equal("keep this\n\n", File.ReadAllText(Path.Combine(D, "output", "build.txt")));
+        Assert.False(File.Exists(Path.Combine(D, "output", "locked.txt")));
+    }
 }

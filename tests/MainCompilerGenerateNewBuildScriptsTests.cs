@@ -11,9 +11,10 @@ public class MainCompilerGenerateNewBuildScriptsTests : Scene
         Directory.CreateDirectory(Path.Combine(D, "content", "a", "pkg1"));
         Directory.CreateDirectory(Path.Combine(D, "content", "b", "pkg2"));
 
-        // The second run finds the first run's output folder below D and leaves it unread.
-        for (int i = 0; i < 2; i++)
-            Run<MainCompilerGenerateNewBuildScripts>("m_debug=false", "m_directorySource=" + D, "m_directoryContent=" + Path.Combine(D, "content"));
+        // The second run, in the same session, finds the first run's output folder below D and leaves
+        // it unread, and lists nothing of the first run again.
+        var tool = Run<MainCompilerGenerateNewBuildScripts>("m_debug=false", "m_directorySource=" + D, "m_directoryContent=" + Path.Combine(D, "content"));
+        ClickAgain(tool.m_btnComplie);
 
         string output = Path.Combine(D, "output");
         Assert.Equal(new[] { "export-all.txt", "export-dlc-pack.txt", "install-tane-deluxe.txt" }, Directory.GetFiles(output).Select(Path.GetFileName).OrderBy(n => n));
@@ -49,5 +50,21 @@ public class MainCompilerGenerateNewBuildScriptsTests : Scene
             Assert.Contains("ERROR: Directory doesn't exist\n", tool.m_console.text);
         }
         Assert.False(Directory.Exists(missing));
+    }
+
+    [Fact]
+    public void ALockedScriptIsSkippedAndTheRunEnds()
+    {
+        Write("scripts/pack.txt", "async export-package DLC1 desktop\n");
+        string locked = Write("scripts/locked.txt", "async export-package DLC2 desktop\n");
+        Directory.CreateDirectory(Path.Combine(D, "content"));
+
+        // Held open without sharing, as another program may hold it.
+        using (new FileStream(locked, FileMode.Open, FileAccess.Read, FileShare.None))
+        {
+            Run<MainCompilerGenerateNewBuildScripts>("m_debug=false", "m_directorySource=" + D, "m_directoryContent=" + Path.Combine(D, "content"));
+        }
+
+        Assert.Equal("async @export-dlc-pack.txt\n\n", File.ReadAllText(Path.Combine(D, "output", "export-all.txt")));
     }
 }
