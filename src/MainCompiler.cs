@@ -179,6 +179,8 @@ public class MainCompiler : MonoBehaviour
 		catch(System.Exception e)
 		{
 			WriteToConsole(e.Message);
+			// This tool has no console label, so the error also goes to the log.
+			print(e.Message);
 		} 
 		
 		m_processCount--;

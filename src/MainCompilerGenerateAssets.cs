@@ -3170,8 +3170,8 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 					float.TryParse(m_updateConfigTrainzBuild.text, out trainzBuildUpdatingVal);
 				}
 
-				reader = new StreamReader(filename);
-
+				// The reader is closed even when a line throws.
+				using (reader = new StreamReader(filename))
 				while (!reader.EndOfStream)
 				{
 					string stringRead = reader.ReadLine();
