@@ -141,33 +141,33 @@ public class MainCompiler : MonoBehaviour
 						{
 							WriteToConsole("FILE: " + file);
 							
-							string str01 = file.Substring(file.LastIndexOf(Path.DirectorySeparatorChar) + 1);
+							string fileName = file.Substring(file.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 							// This drops the last four characters whatever they are, e.g.
 							// "oak_bark.tga" becomes "oak_bark", then "oak_bark.texture.txt".
-							string str02 = str01.Substring(0, str01.Length - 4);//Remove .tga
-							str02 += ".texture.txt";
+							string textureFileName = fileName.Substring(0, fileName.Length - 4);//Remove .tga
+							textureFileName += ".texture.txt";
 							
 							string folder = dir + "\\"; 
 							
-							WriteToConsole("FILE->CREATE: " + folder + str02);
+							WriteToConsole("FILE->CREATE: " + folder + textureFileName);
 					
 							// The normal-map test comes first, so "bark_normal.tga" gets the
 							// normal-map lines, not the bark lines.
-							if(str01.ToLower().Contains("normal.tga"))
+							if(fileName.ToLower().Contains("normal.tga"))
 							{
-								string[] lines = {"Primary=" + str01, "Alpha=" + str01, "Tile=st", "NormalMapHint=normalmap"};
+								string[] lines = {"Primary=" + fileName, "Alpha=" + fileName, "Tile=st", "NormalMapHint=normalmap"};
 								// WriteAllLines overwrites any existing file of the same name.
-								File.WriteAllLines(folder + str02, lines);
+								File.WriteAllLines(folder + textureFileName, lines);
 							}
-							else if(str01.ToLower().Contains("bark"))
+							else if(fileName.ToLower().Contains("bark"))
 							{
-								string[] lines = {"Primary=" + str01, "Alpha=" + str01, "Tile=st", "AlphaHint=opaque"};
-								File.WriteAllLines(folder + str02, lines);
+								string[] lines = {"Primary=" + fileName, "Alpha=" + fileName, "Tile=st", "AlphaHint=opaque"};
+								File.WriteAllLines(folder + textureFileName, lines);
 							}
 							else
 							{
-								string[] lines = {"Primary=" + str01, "Alpha=" + str01, "Tile=st"};
-								File.WriteAllLines(folder + str02, lines);
+								string[] lines = {"Primary=" + fileName, "Alpha=" + fileName, "Tile=st"};
+								File.WriteAllLines(folder + textureFileName, lines);
 							}
 						}
 					}

@@ -72,14 +72,14 @@ public static class TGALoader
             {
                 for (int i = 0; i < width * height; i++)
                 {
-                    byte red = r.ReadByte();
-                    byte green = r.ReadByte();
                     byte blue = r.ReadByte();
+                    byte green = r.ReadByte();
+                    byte red = r.ReadByte();
                     byte alpha = r.ReadByte();
 
                     // TGA stores pixels as blue, green, red, so the first byte read goes into the
                     // blue channel.
-                    pulledColors[i] = new Color32(blue, green, red, alpha);
+                    pulledColors[i] = new Color32(red, green, blue, alpha);
                 }
             }
             else if (bitDepth == 24)
@@ -87,11 +87,11 @@ public static class TGALoader
 
                 for (int i = 0; i < width * height; i++)
                 {
-                    byte red = r.ReadByte();
-                    byte green = r.ReadByte();
                     byte blue = r.ReadByte();
+                    byte green = r.ReadByte();
+                    byte red = r.ReadByte();
 
-                    pulledColors[i] = new Color32(blue, green, red, 255);
+                    pulledColors[i] = new Color32(red, green, blue, 255);
                 }
             }
             else
