@@ -202,23 +202,23 @@ public class MainCompilerKUIDs : MonoBehaviour
                     int kuidCount = 0;
                     while (!reader.EndOfStream)
                     {
-                        string fileContents = reader.ReadLine();
+                        string line = reader.ReadLine();
                         if (m_debug)
                         {
-                            print("line: " + fileContents);
+                            print("line: " + line);
                         }
-                        if (fileContents.ToLower().Contains("kuid"))
+                        if (line.ToLower().Contains("kuid"))
                         {
                             // Spaces and tabs are removed so that "kuid  <kuid:12:34>" and
                             // "kuid\t<kuid:12:34>" both become "kuid<kuid:12:34>".
-                            fileContents = fileContents.Replace(" ", string.Empty);
-                            fileContents = fileContents.Replace("\t", string.Empty);
+                            line = line.Replace(" ", string.Empty);
+                            line = line.Replace("\t", string.Empty);
 
-                            if (fileContents.ToLower().StartsWith("kuid<kuid"))
+                            if (line.ToLower().StartsWith("kuid<kuid"))
                             {
                                 // The line begins with "kuid", so dropping the first four
                                 // characters gives "<kuid:12:34>"; duplicates are kept.
-                                string kuid = fileContents.Substring("kuid".Length, fileContents.Length - "kuid".Length);
+                                string kuid = line.Substring("kuid".Length, line.Length - "kuid".Length);
 
                                 m_kuids += kuid + "\n";
                                 WriteToConsole("Found KUID " + kuidCount + " = " + kuid);
