@@ -563,8 +563,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 		{
 			m_previewWindowConsole.text = "Preview being generated, please wait ...";
 
-			float y = 20.0f;
-			m_previewWindowContent.sizeDelta = new Vector2(0.0f, y);
+			m_previewWindowContent.sizeDelta = new Vector2(0.0f, 20.0f);
 		}
 	}
 	#endregion
@@ -678,9 +677,6 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 			WriteToConsole("\nDirectory field empty, please provide a directory to parse", true, true);
 			return;
 		}
-
-		// The result of this count is not used afterwards.
-		int numDirInDir = m_directoryStr.Split('\\').Length-1;
 
 		m_outputDir = m_directorySource.text;
 
@@ -1809,11 +1805,11 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 
 			// Ground-texture configs go into the source folder itself, not into an output
 			// subfolder.
-			string outputDir2 = dir + @"\";
-			CreateDirectory(outputDir2);
-			WriteToFile(outputDir2 + @"\config.txt", output);
+			string outputDir = dir + @"\";
+			CreateDirectory(outputDir);
+			WriteToFile(outputDir + @"\config.txt", output);
 			// A folder keeps its own thumbnail.jpg. Only a folder without one gets the root's.
-			CreateThumbnail(File.Exists(dir + @"\thumbnail.jpg") ? dir : m_directoryStr, @"thumbnail.jpg", outputDir2);
+			CreateThumbnail(File.Exists(dir + @"\thumbnail.jpg") ? dir : m_directoryStr, @"thumbnail.jpg", outputDir);
 
 			WriteToConsole("Finished " + dir, false, true);
 
@@ -2189,14 +2185,11 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 				// write to new file
 				WriteToConsole("Writing new file for " + filename, false, true);
 
-				int pos = filename.LastIndexOf(@"\");
-				string fileNameWithoutPath = filenameExcludeExt + ".txt";
-
 				// Each base mesh gets its own folder under output, named after the mesh.
-				string outputDir2 = dir + @"\output\" + filenameExcludeExt;
-				CreateDirectory(outputDir2);
-				WriteToFile(outputDir2 + @"\config.txt", output);
-				CreateThumbnail(dir, @"thumbnail.jpg", outputDir2);
+				string outputDir = dir + @"\output\" + filenameExcludeExt;
+				CreateDirectory(outputDir);
+				WriteToFile(outputDir + @"\config.txt", output);
+				CreateThumbnail(dir, @"thumbnail.jpg", outputDir);
 
 				WriteToConsole("Finished " + filename, false, true);
 			}
@@ -2244,7 +2237,6 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 
 		string output = string.Empty;
 
-		bool isFBX = false;
 		KuidListingObj kuidListing = new KuidListingObj();
 
 		int versionNumInt = 0;
@@ -2475,15 +2467,15 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 
 		output += "{\n";
 		// Each permission is written as 1 or 0 from its toggle.
-		int tempBool;
-		tempBool = m_permitCommit.isOn ? 1 : 0;
-		output = output + "\t\tpermit-commit\t" + tempBool + "\n";
-		tempBool = m_permitEdit.isOn ? 1 : 0;
-		output = output + "\t\tpermit-edit\t" + tempBool + "\n";
-		tempBool = m_permitListing.isOn ? 1 : 0;
-		output = output + "\t\tpermit-listing\t" + tempBool + "\n";
-		tempBool = m_permitPayware.isOn ? 1 : 0;
-		output = output + "\t\tis-payware-content\t" + tempBool + "\n";
+		int toggleValue;
+		toggleValue = m_permitCommit.isOn ? 1 : 0;
+		output = output + "\t\tpermit-commit\t" + toggleValue + "\n";
+		toggleValue = m_permitEdit.isOn ? 1 : 0;
+		output = output + "\t\tpermit-edit\t" + toggleValue + "\n";
+		toggleValue = m_permitListing.isOn ? 1 : 0;
+		output = output + "\t\tpermit-listing\t" + toggleValue + "\n";
+		toggleValue = m_permitPayware.isOn ? 1 : 0;
+		output = output + "\t\tis-payware-content\t" + toggleValue + "\n";
 		output += "}\n";
 
 		output += "\n";
@@ -2525,10 +2517,10 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 		// write to new file
 		WriteToConsole("Writing new config.txt file", false, true);
 
-		string outputDir2 = dir + @"\output";
-		CreateDirectory(outputDir2);
-		WriteToFile(outputDir2 + @"\config.txt", output);
-		CreateThumbnail(dir, @"thumbnail.jpg", outputDir2);
+		string outputDir = dir + @"\output";
+		CreateDirectory(outputDir);
+		WriteToFile(outputDir + @"\config.txt", output);
+		CreateThumbnail(dir, @"thumbnail.jpg", outputDir);
 
 		WriteToConsole("Finished", false, true);
 
@@ -2577,12 +2569,12 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 			{
 				// Takes the text from the last "lod" onward and keeps only its digits. For
 				// example, "Treelod2n" gives "2".
-				string filenameExcludeLODStr = filenameExcludeExt.Substring(filenameExcludeExt.ToLower().LastIndexOf("lod"));
+				string lodNumStr = filenameExcludeExt.Substring(filenameExcludeExt.ToLower().LastIndexOf("lod"));
 				System.Text.RegularExpressions.Regex r = new System.Text.RegularExpressions.Regex("[^\\d]");
-				filenameExcludeLODStr = r.Replace(filenameExcludeLODStr, string.Empty);
-				WriteToConsole("lodNumStr: " + filenameExcludeLODStr, false, true);
+				lodNumStr = r.Replace(lodNumStr, string.Empty);
+				WriteToConsole("lodNumStr: " + lodNumStr, false, true);
 
-				int numOfLODsInt = int.Parse(filenameExcludeLODStr);
+				int lodNum = int.Parse(lodNumStr);
 
 				output += "materials\n";
 				output += "{\n";
@@ -2627,25 +2619,25 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 					{
 						// The whole path is compared exactly, and the replacement is
 						// case-sensitive on "lod".
-						string nextLOD = filename.Replace(@"lod" + filenameExcludeLODStr, @"lod" + (numOfLODsInt + j));
+						string nextLOD = filename.Replace(@"lod" + lodNumStr, @"lod" + (lodNum + j));
 
 						if (!DoesFileExistInDirectory(dir, nextLOD))
 						{
-							maxLODFound = numOfLODsInt + (j - 1);
+							maxLODFound = lodNum + (j - 1);
 							foundLast = true;
 						}
 					}
 
 					foundLast = false;
 
-					if (numOfLODsInt == maxLODFound)
+					if (lodNum == maxLODFound)
 					{
 						foundLast = true;
 					}
 
 					if (foundLast)
 					{
-						WriteToConsole(numOfLODsInt + " is the last LOD", false, true);
+						WriteToConsole(lodNum + " is the last LOD", false, true);
 					}
 				}
 
@@ -2668,7 +2660,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 							// Inserts the LOD number before ".m.". For example, "leaf.m.clutter"
 							// at LOD 1 becomes "leaf1.m.clutter". A name without ".m." makes
 							// IndexOf return -1 and Substring throw.
-							matName = matName.Substring(0, index) + numOfLODsInt + matName.Substring(index, matName.Length - index);
+							matName = matName.Substring(0, index) + lodNum + matName.Substring(index, matName.Length - index);
 						}
 					}
 					else
@@ -2679,7 +2671,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 							{
 								// In fade in/out mode each clutter material gets an "a" copy per
 								// LOD. The "b" copy below handles the cross-fade.
-								matName = matName.Substring(0, matName.ToLower().IndexOf(".m.clutter")) + numOfLODsInt + @"a.m.clutter";
+								matName = matName.Substring(0, matName.ToLower().IndexOf(".m.clutter")) + lodNum + @"a.m.clutter";
 							}
 						}
 					}
@@ -2687,25 +2679,25 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 					output += "\t\t" + matName + "\n";
 					output += "\t\t{\n";
 
-					float m_lodDistance;
+					float fadeOutDistance;
 
 					switch (m_dropdownLODTransition.value)
 					{
 						case 0:	// none
 							break;
 						case 1:	// m.clutter - fade out lowest LOD
-							m_lodDistance = arrayLODTransitions[arrayLODTransitions.Length - 1];
+							fadeOutDistance = arrayLODTransitions[arrayLODTransitions.Length - 1];
 
 							// The fade-out distance is the transition just past the last LOD, or
 							// the final entry if the list is shorter.
 							if (maxLODFound + 2 < arrayLODTransitions.Length)
 							{
-								m_lodDistance = arrayLODTransitions[maxLODFound + 2];
+								fadeOutDistance = arrayLODTransitions[maxLODFound + 2];
 							}
 
-							WriteToConsole("lodNum " + numOfLODsInt + " has a lodDistance of " + m_lodDistance, false, true);
+							WriteToConsole("lodNum " + lodNum + " has a lodDistance of " + fadeOutDistance, false, true);
 							
-							startFadeOut = m_lodDistance;
+							startFadeOut = fadeOutDistance;
 
 							if (!isClutter)
 							{
@@ -2719,19 +2711,19 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 							break;
 						case 2:	// m.clutter - fade in/out all LODs
 							// A LOD number beyond the list ends this file with no output.
-							if (numOfLODsInt >= arrayLODTransitions.Length)
+							if (lodNum >= arrayLODTransitions.Length)
 							{
 								return false;
 							}
 
-							float lodDistance = arrayLODTransitions[numOfLODsInt];
+							float lodDistance = arrayLODTransitions[lodNum];
 
-							if (numOfLODsInt + 1 < arrayLODTransitions.Length)
+							if (lodNum + 1 < arrayLODTransitions.Length)
 							{
-								lodDistance = arrayLODTransitions[numOfLODsInt + 1];
+								lodDistance = arrayLODTransitions[lodNum + 1];
 							}
 
-							WriteToConsole("lodNum " + numOfLODsInt + " has a lodDistance of " + lodDistance, false, true);
+							WriteToConsole("lodNum " + lodNum + " has a lodDistance of " + lodDistance, false, true);
 							startFadeIn = lodDistance;
 
 							startFadeOut = lodDistance;
@@ -2766,7 +2758,7 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 					// A "b" material is added only for clutter materials, on LODs that are not the
 					// last and that still have a following transition. Its fade-out is 2.5 times its
 					// fade-in. For example, a fade-in of 100 gives a fade-out of 250.
-					if (m_dropdownLODTransition.value == lodTransitionOption && isClutter && !foundLast && numOfLODsInt + 2 < arrayLODTransitions.Length)
+					if (m_dropdownLODTransition.value == lodTransitionOption && isClutter && !foundLast && lodNum + 2 < arrayLODTransitions.Length)
 					{
 						matName = material;
 						isClutter = false;
@@ -2777,24 +2769,24 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 
 						if (isClutter)
 						{
-							matName = matName.Substring(0, matName.ToLower().IndexOf(".m.clutter")) + numOfLODsInt + @"b.m.clutter";
+							matName = matName.Substring(0, matName.ToLower().IndexOf(".m.clutter")) + lodNum + @"b.m.clutter";
 						}
 
 						output += "\t\t" + matName + "\n";
 						output += "\t\t{\n";
 
-						if (numOfLODsInt >= arrayLODTransitions.Length)
+						if (lodNum >= arrayLODTransitions.Length)
 						{
 							return false;
 						}
-						float lodDistance = arrayLODTransitions[numOfLODsInt];
+						float lodDistance = arrayLODTransitions[lodNum];
 
-						if (numOfLODsInt + 1 < arrayLODTransitions.Length)
+						if (lodNum + 1 < arrayLODTransitions.Length)
 						{
-							lodDistance = arrayLODTransitions[numOfLODsInt + 1];
+							lodDistance = arrayLODTransitions[lodNum + 1];
 						}
 
-						WriteToConsole("lodNum " + numOfLODsInt + " has a lodDistance of " + lodDistance, false, true);
+						WriteToConsole("lodNum " + lodNum + " has a lodDistance of " + lodDistance, false, true);
 						startFadeIn = lodDistance;
 						output = output + "\t\t\tfadeInEndDistance\t\t" + startFadeIn + "\n";
 
@@ -2842,12 +2834,11 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 				// write to new file
 				WriteToConsole("Writing new file for " + filename, false, true);
 
-				int pos = filename.LastIndexOf(@"\") + 1;
 				string fileNameWithoutPath = filenameExcludeExt + ".txt";
 
-				string outputDir2 = dir + @"\output\";
-				CreateDirectory(outputDir2);
-				WriteToFile(outputDir2 + @"\" + fileNameWithoutPath, output);
+				string outputDir = dir + @"\output\";
+				CreateDirectory(outputDir);
+				WriteToFile(outputDir + @"\" + fileNameWithoutPath, output);
 
 				WriteToConsole("Finished " + filename, false, true);
 			}
@@ -3035,12 +3026,11 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 			// write to new file
 			WriteToConsole("Writing new file: " + filenameExcludeExt + ".texture.txt", false, true);
 
-			int pos = filename.LastIndexOf(@"\") + 1;
 			string fileNameWithoutPath = filenameExcludeExt + ".texture.txt";
 
-			string outputDir2 = dir + @"\";
-			CreateDirectory(outputDir2);
-			WriteToFile(outputDir2 + @"\" + fileNameWithoutPath, output);
+			string outputDir = dir + @"\";
+			CreateDirectory(outputDir);
+			WriteToFile(outputDir + @"\" + fileNameWithoutPath, output);
 
 			WriteToConsole("Finished with " + filename, false, true);
 		}
@@ -3097,10 +3087,9 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 
 					foreach (string s in mustContainStr)
 					{
-						string currentS = s;
 						if (stringRead.ToLower().Contains(s.ToLower()))
 						{
-							WriteToConsole("line does contain string: " + currentS, false, true);
+							WriteToConsole("line does contain string: " + s, false, true);
 							mustContainFound = true;
 							break;
 						}
@@ -3265,10 +3254,10 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 									numOfLODInt--;
 								}
 
-								string output3 = "\tlod-level\t" + numOfLODInt;
-								WriteToConsole("replacing with : " + output3, false, true);
+								string lodLevelLine = "\tlod-level\t" + numOfLODInt;
+								WriteToConsole("replacing with : " + lodLevelLine, false, true);
 
-								output += output3;
+								output += lodLevelLine;
 								output += "\n";
 							}
 							else
@@ -3371,34 +3360,34 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 								// triggers the replacement.
 								if (replaceStrIndex < mustContainStr.Length)
 								{
-									string tempStr = mustContainStr[replaceStrIndex];
+									string stringToFind = mustContainStr[replaceStrIndex];
 									if (m_updateConfigReplaceFirstOnly.isOn)
 									{
-										WriteToConsole("We are only finding the first instance of " + tempStr + " and will replace it with the replacement text", false, true);
+										WriteToConsole("We are only finding the first instance of " + stringToFind + " and will replace it with the replacement text", false, true);
 									}
 									else
 									{
-										WriteToConsole("We are going to find every instance of " + tempStr + " and will replace it with the replacement text", false, true);
+										WriteToConsole("We are going to find every instance of " + stringToFind + " and will replace it with the replacement text", false, true);
 									}
 
 									bool goOn = true;
 									// With "first only", the inner loop runs once per outer line.
 									// Otherwise it keeps reading lines itself until the file ends.
-									bool rFO = m_updateConfigReplaceFirstOnly.isOn;
+									bool replaceFirstOnly = m_updateConfigReplaceFirstOnly.isOn;
 
 									while (goOn)
 									{
-										goOn = !rFO;	// inverting this bool as it's confusing
+										goOn = !replaceFirstOnly;	// inverting this bool as it's confusing
 
-										WriteToConsole("looking for string: '" + tempStr + "' ... is it: '" + stringReadNoSpace.ToLower() + "'", false, true);
-										if (stringReadNoSpace.ToLower().Contains(tempStr.ToLower()))
+										WriteToConsole("looking for string: '" + stringToFind + "' ... is it: '" + stringReadNoSpace.ToLower() + "'", false, true);
+										if (stringReadNoSpace.ToLower().Contains(stringToFind.ToLower()))
 										{
-											WriteToConsole("found string: '" + tempStr + "'", false, true);
+											WriteToConsole("found string: '" + stringToFind + "'", false, true);
 											replaceStrIndex++;
 											if (replaceStrIndex < mustContainStr.Length)
 											{
-												tempStr = mustContainStr[replaceStrIndex];
-												WriteToConsole("find new string: '" + tempStr + "'", false, true);
+												stringToFind = mustContainStr[replaceStrIndex];
+												WriteToConsole("find new string: '" + stringToFind + "'", false, true);
 											}
 
 											if (replaceStrIndex >= mustContainStr.Length)
@@ -3455,9 +3444,9 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 													// Exact-text mode replaces only the last search
 													// string on this line, and the replacement is
 													// case-sensitive.
-													stringRead = stringRead.Replace(tempStr, m_replaceWithText.text);
+													stringRead = stringRead.Replace(stringToFind, m_replaceWithText.text);
 													WriteToConsole("replace exact text only", false, true);
-													WriteToConsole("replacing " + tempStr + " with " + m_replaceWithText.text, false, true);
+													WriteToConsole("replacing " + stringToFind + " with " + m_replaceWithText.text, false, true);
 													WriteToConsole("result is: " + stringRead, false, true);
 													output += stringRead;
 												}
@@ -3884,30 +3873,30 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 							}
 							else if (stringReadNoSpace.ToLower().Contains("asset-filename") && !exceptUsernameOnly)
 							{
-								string filenameTemp2 = stringRead.ToLower().Substring("asset-filename".Length + 1, stringRead.Length - ("asset-filename".Length) - 1);
-								filenameTemp2 = filenameTemp2.Replace("\"", string.Empty);
-								filenameTemp2 = filenameTemp2.Replace("\t", string.Empty);
-								filenameTemp2 = filenameTemp2.TrimStart(' ');
-								WriteToConsole("asset-filename filename = " + filenameTemp2, false, true);
-								assetFilename = filenameTemp2;
+								string parsedFilename = stringRead.ToLower().Substring("asset-filename".Length + 1, stringRead.Length - ("asset-filename".Length) - 1);
+								parsedFilename = parsedFilename.Replace("\"", string.Empty);
+								parsedFilename = parsedFilename.Replace("\t", string.Empty);
+								parsedFilename = parsedFilename.TrimStart(' ');
+								WriteToConsole("asset-filename filename = " + parsedFilename, false, true);
+								assetFilename = parsedFilename;
 							}
 							else if (stringReadNoSpace.ToLower().Contains("initiator") && !exceptUsernameOnly)
 							{
-								string filenameTemp2 = stringRead.ToLower().Substring("initiator".Length + 1, stringRead.Length - ("initiator".Length) - 1);
-								filenameTemp2 = filenameTemp2.Replace("\"", string.Empty);
-								filenameTemp2 = filenameTemp2.Replace("\t", string.Empty);
-								filenameTemp2 = filenameTemp2.TrimStart(' ');
-								WriteToConsole("initiator filename = " + filenameTemp2, false, true);
-								initiatorFilename = filenameTemp2;
+								string parsedFilename = stringRead.ToLower().Substring("initiator".Length + 1, stringRead.Length - ("initiator".Length) - 1);
+								parsedFilename = parsedFilename.Replace("\"", string.Empty);
+								parsedFilename = parsedFilename.Replace("\t", string.Empty);
+								parsedFilename = parsedFilename.TrimStart(' ');
+								WriteToConsole("initiator filename = " + parsedFilename, false, true);
+								initiatorFilename = parsedFilename;
 							}
 							else if (stringReadNoSpace.ToLower().Contains("terminator") && !exceptUsernameOnly)
 							{
-								string filenameTemp2 = stringRead.ToLower().Substring("terminator".Length + 1, stringRead.Length - ("terminator".Length) - 1);
-								filenameTemp2 = filenameTemp2.Replace("\"", string.Empty);
-								filenameTemp2 = filenameTemp2.Replace("\t", string.Empty);
-								filenameTemp2 = filenameTemp2.TrimStart(' ');
-								WriteToConsole("terminator filename = " + filenameTemp2, false, true);
-								terminatorFilename = filenameTemp2;
+								string parsedFilename = stringRead.ToLower().Substring("terminator".Length + 1, stringRead.Length - ("terminator".Length) - 1);
+								parsedFilename = parsedFilename.Replace("\"", string.Empty);
+								parsedFilename = parsedFilename.Replace("\t", string.Empty);
+								parsedFilename = parsedFilename.TrimStart(' ');
+								WriteToConsole("terminator filename = " + parsedFilename, false, true);
+								terminatorFilename = parsedFilename;
 							}
 							else if (stringReadNoSpace.ToLower().Contains("endlength") && !exceptUsernameOnly)
 							{
@@ -4372,10 +4361,9 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 			}
 		}
 
-		string outputDir2 = a_dir;
-		WriteToFile(outputDir2 + @"\obsolete_original_kuids.txt", output);
+		WriteToFile(a_dir + @"\obsolete_original_kuids.txt", output);
 
-		WriteToConsole("Finished " + outputDir2, false, true);
+		WriteToConsole("Finished " + a_dir, false, true);
 	}
 
 	/// <summary>
@@ -4624,10 +4612,9 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 			yield return null;
 		}
 
-		string outputDir2 = a_dir;
-		WriteToFile(outputDir2 + @"\obsolete_original_kuids.txt", output);
+		WriteToFile(a_dir + @"\obsolete_original_kuids.txt", output);
 
-		WriteToConsole("Finished " + outputDir2, false, true);
+		WriteToConsole("Finished " + a_dir, false, true);
 
 		m_processingFunc = false;
 	}
@@ -4660,17 +4647,17 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 			}
 
 			string sourceString = filenameExcDir;
-			string tempString = m_fbxManipulationString.text;
+			string searchString = m_fbxManipulationString.text;
 
-			WriteToConsole("sourceString: " + sourceString + " contains(" + tempString + ")", false, true);
+			WriteToConsole("sourceString: " + sourceString + " contains(" + searchString + ")", false, true);
 
 			if (!m_fbxManipulationCaseSensative || !m_fbxManipulationCaseSensative.isOn)
 			{
 				sourceString = sourceString.ToLower();
-				tempString = tempString.ToLower();
+				searchString = searchString.ToLower();
 			}
 
-			if (sourceString.Contains(tempString))
+			if (sourceString.Contains(searchString))
 			{
 				folderAStr.Add(filename);
 				WriteToConsole("folderA.Add (filepath): " + filename, false, true);
@@ -4682,40 +4669,40 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 			}
 		}
 
-		string outputDir2 = a_dir + @"\folderA\";
-		CreateDirectory(outputDir2);
+		string outputDir = a_dir + @"\folderA\";
+		CreateDirectory(outputDir);
 
 		string tempOutput = string.Empty;
 		for (int aStrIndex = 0; aStrIndex < folderAStr.Count; aStrIndex++)
 		{
-			string tempParsedStr = folderAStr[aStrIndex].Substring(folderAStr[aStrIndex].LastIndexOf(Path.DirectorySeparatorChar) + 1, (folderAStr[aStrIndex].Length - (folderAStr[aStrIndex].LastIndexOf(Path.DirectorySeparatorChar) + 1)));
-			WriteToConsole("copy: " + folderAStr[aStrIndex] + " to: " + outputDir2 + tempParsedStr, false, true);
+			string filenameExcDir = folderAStr[aStrIndex].Substring(folderAStr[aStrIndex].LastIndexOf(Path.DirectorySeparatorChar) + 1, (folderAStr[aStrIndex].Length - (folderAStr[aStrIndex].LastIndexOf(Path.DirectorySeparatorChar) + 1)));
+			WriteToConsole("copy: " + folderAStr[aStrIndex] + " to: " + outputDir + filenameExcDir, false, true);
 			if (!m_isPreview)
 			{
 				// File.Copy without overwrite throws if a file from an earlier run is already
 				// there.
-				File.Copy(folderAStr[aStrIndex], outputDir2 + tempParsedStr);
+				File.Copy(folderAStr[aStrIndex], outputDir + filenameExcDir);
 			}
 			else
 			{
-				tempOutput = tempOutput + outputDir2 + tempParsedStr + "\n";
+				tempOutput = tempOutput + outputDir + filenameExcDir + "\n";
 			}
 		}
 
-		outputDir2 = a_dir + @"\folderB\";
-		CreateDirectory(outputDir2);
+		outputDir = a_dir + @"\folderB\";
+		CreateDirectory(outputDir);
 
 		for (int bStrIndex = 0; bStrIndex < folderBStr.Count; bStrIndex++)
 		{
-			string tempParsedStr = folderBStr[bStrIndex].Substring(folderBStr[bStrIndex].LastIndexOf(Path.DirectorySeparatorChar) + 1, (folderBStr[bStrIndex].Length - (folderBStr[bStrIndex].LastIndexOf(Path.DirectorySeparatorChar) + 1)));
-			WriteToConsole("copy: " + folderBStr[bStrIndex] + " to: " + outputDir2 + tempParsedStr, false, true);
+			string filenameExcDir = folderBStr[bStrIndex].Substring(folderBStr[bStrIndex].LastIndexOf(Path.DirectorySeparatorChar) + 1, (folderBStr[bStrIndex].Length - (folderBStr[bStrIndex].LastIndexOf(Path.DirectorySeparatorChar) + 1)));
+			WriteToConsole("copy: " + folderBStr[bStrIndex] + " to: " + outputDir + filenameExcDir, false, true);
 			if (!m_isPreview)
 			{
-				File.Copy(folderBStr[bStrIndex], outputDir2 + tempParsedStr);
+				File.Copy(folderBStr[bStrIndex], outputDir + filenameExcDir);
 			}
 			else
 			{
-				tempOutput = tempOutput + outputDir2 + tempParsedStr + "\n";
+				tempOutput = tempOutput + outputDir + filenameExcDir + "\n";
 			}
 		}
 
@@ -4736,8 +4723,6 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 	void ProcessFilesKUIDManipulationNotInBothLists(string a_dir)
 	{
 		string output = string.Empty;
-
-		List<string> outputs = new List<string>();
 
 		string[] kuidArrayA = Regex.Split(m_kuidManipListA.text, ",");
 		string[] kuidArrayB = Regex.Split(m_kuidManipListB.text, ",");
@@ -4780,8 +4765,8 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 			string kuidAPart3 = kuidA.Substring(pos3, (kuidA.IndexOf('>') - pos3 + 1));
 			if (kuidA.ToLower().Contains("kuid2"))
 			{
-				int pos33 = kuidA.IndexOf(':', pos3 + 1) + 1;
-				kuidAPart3 = kuidA.Substring(pos33, (kuidA.IndexOf('>') - pos33) + 1);
+				int versionPos = kuidA.IndexOf(':', pos3 + 1) + 1;
+				kuidAPart3 = kuidA.Substring(versionPos, (kuidA.IndexOf('>') - versionPos) + 1);
 			}
 
 			WriteToConsole("kuidAPart3: " + kuidAPart3, false, true);
@@ -4853,8 +4838,8 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 			string kuidBPart3 = kuidB.Substring(pos3, (kuidB.IndexOf('>') - pos3 + 1));
 			if (kuidB.ToLower().Contains("kuid2"))
 			{
-				int pos33 = kuidB.IndexOf(':', pos3 + 1) + 1;
-				kuidBPart3 = kuidB.Substring(pos33, (kuidB.IndexOf('>') - pos33) + 1);
+				int versionPos = kuidB.IndexOf(':', pos3 + 1) + 1;
+				kuidBPart3 = kuidB.Substring(versionPos, (kuidB.IndexOf('>') - versionPos) + 1);
 			}
 
 			WriteToConsole("kuidBPart3: " + kuidBPart3, false, true);
@@ -4889,10 +4874,9 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 			}
 		}
 
-		string outputDir2 = a_dir;
-		WriteToFile(outputDir2 + @"\kuids_not_found_in_both_lists.txt", output);
+		WriteToFile(a_dir + @"\kuids_not_found_in_both_lists.txt", output);
 
-		WriteToConsole("Finished " + outputDir2, false, true);
+		WriteToConsole("Finished " + a_dir, false, true);
 	}
 
 	/// <summary>
@@ -4910,9 +4894,9 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 		}
 
 		// Empty strings, from an empty field or a stray comma, would match every file name.
-		string[] tempStr = Regex.Split(m_fbxManipulationString.text, ",").Where(s => s.Length > 0).ToArray();
+		string[] searchStrings = Regex.Split(m_fbxManipulationString.text, ",").Where(s => s.Length > 0).ToArray();
 
-		if (tempStr.Length == 0)
+		if (searchStrings.Length == 0)
 		{
 			WriteToConsole("Search string empty, please provide a comma separated string. No files deleted", false, true);
 			return;
@@ -4923,18 +4907,18 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 		foreach (string filename in Directory.GetFiles(a_dir))
 		{
 			bool cull = true;
-			for(int i = 0; i < tempStr.Length; i++)
+			for(int i = 0; i < searchStrings.Length; i++)
 			{
 				string sourceString = filename.Substring(filename.LastIndexOf(Path.DirectorySeparatorChar) + 1);
-				string tempString = tempStr[i];
+				string searchString = searchStrings[i];
 
 				if (!m_fbxManipulationCaseSensative.isOn)
 				{
 					sourceString = sourceString.ToLower();
-					tempString = tempStr[i].ToLower();
+					searchString = searchStrings[i].ToLower();
 				}
 
-				if (sourceString.Contains(tempString))
+				if (sourceString.Contains(searchString))
 				{
 					cull = false;
 					break;
@@ -4996,18 +4980,18 @@ public class MainCompilerGenerateAssets : MonoBehaviour
 			foreach (string filename in Directory.GetFiles(dir))
 			{
 				bool cull = true;
-				for (int i = 0; i < tempStr.Length; i++)
+				for (int i = 0; i < searchStrings.Length; i++)
 				{
 					string sourceString = filename.Substring(filename.LastIndexOf(Path.DirectorySeparatorChar) + 1);
-					string tempString = tempStr[i];
+					string searchString = searchStrings[i];
 
 					if (!m_fbxManipulationCaseSensative.isOn)
 					{
 						sourceString = sourceString.ToLower();
-						tempString = tempStr[i].ToLower();
+						searchString = searchStrings[i].ToLower();
 					}
 
-					if (sourceString.Contains(tempString))
+					if (sourceString.Contains(searchString))
 					{
 						cull = false;
 						break;
