@@ -259,9 +259,9 @@ public class MainCompilerDLS : MonoBehaviour
 								if (line[0].ToString().ToLower().Contains(" ")) {
 									if (m_debug)
 										print ("line[0].ToString().ToLower().Contains(\" \")");
-									bool t = true;
+									bool trimming = true;
 									
-									while (t) {
+									while (trimming) {
 										if (line.Length > 1) {
 											if (line[0].ToString().ToLower().Contains(" ")) {
 												line = line.Substring (1, line.Length - 1);
@@ -272,10 +272,10 @@ public class MainCompilerDLS : MonoBehaviour
 												if (m_debug)
 													print ("line[0].ToString().ToLower().Contains(\"\t\"): " + line);
 											} else {
-												t = false;
+												trimming = false;
 											}
 										} else {
-												t = false;
+												trimming = false;
 										}
 										
 										yield return null;
@@ -340,9 +340,9 @@ public class MainCompilerDLS : MonoBehaviour
 									if (m_debug)	
 										print ("line[0].ToString().ToLower().Contains(\" \")");
 									
-									bool t = true;
+									bool trimming = true;
 									
-									while (t) {
+									while (trimming) {
 										if (line.Length > 1) {
 											if (line[0].ToString().ToLower().Contains(" ")) {
 												line = line.Substring (1, line.Length - 1);
@@ -353,10 +353,10 @@ public class MainCompilerDLS : MonoBehaviour
 												if (m_debug)
 													print ("line[0].ToString().ToLower().Contains(\"\t\"): " + line);
 											} else {
-												t = false;
+												trimming = false;
 											}
 										} else {
-											t = false;
+											trimming = false;
 										}
 										
 										yield return null;
@@ -424,8 +424,8 @@ public class MainCompilerDLS : MonoBehaviour
 						print ("filename: " + filename);
 					
 					// The parent path is computed but not used.
-					int indexOf = filename.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
-					string parentDir = filename.Substring (0, indexOf);
+					int lastIndex = filename.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
+					string parentDir = filename.Substring (0, lastIndex);
 					
 					// "<kuid:1:2>" becomes "kuid_1_2.jpg", a name without characters invalid in
 					// file names.

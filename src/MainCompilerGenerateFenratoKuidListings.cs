@@ -258,15 +258,15 @@ public class MainCompilerGenerateFenratoKuidListings : MonoBehaviour
 
                     // Capture state resets for each line, so a tag split across two lines is not
                     // captured.
-                    bool found = false;
+                    bool endOfLine = false;
                     bool parsing = false;
                     string currentKuid = string.Empty;
                     int i = 0;
-                    int l = fileParse.Length;
+                    int length = fileParse.Length;
 
                     // Empty lines skip the loop entirely; otherwise it walks each character until
                     // i reaches the line length.
-                    while (!found && fileParse.Length > 0)
+                    while (!endOfLine && fileParse.Length > 0)
                     {
                         string c = fileParse[i].ToString().ToLower();
 
@@ -334,9 +334,9 @@ public class MainCompilerGenerateFenratoKuidListings : MonoBehaviour
                         }
 
                         i++;
-                        if (i >= l)
+                        if (i >= length)
                         {
-                            found = true;
+                            endOfLine = true;
                         }
 
                         
@@ -354,7 +354,7 @@ public class MainCompilerGenerateFenratoKuidListings : MonoBehaviour
 
                 // File name after the last separator, e.g. "C:\\a\\b\\list.txt" gives "list.txt".
                 int indexLastSlash = file.LastIndexOf(Path.DirectorySeparatorChar);
-                string end = file.Substring(indexLastSlash + 1, file.Length - (indexLastSlash + 1));
+                string fileName = file.Substring(indexLastSlash + 1, file.Length - (indexLastSlash + 1));
 
                 m_exportAllTXTOuput = string.Empty;
 
@@ -405,10 +405,10 @@ public class MainCompilerGenerateFenratoKuidListings : MonoBehaviour
 
                 
 
-                StreamWriter writer = new StreamWriter(output_directory_path + end);
+                StreamWriter writer = new StreamWriter(output_directory_path + fileName);
                 writer.Write(m_exportAllTXTOuput);
 
-                WriteToConsole("Write to location: " + output_directory_path + end);
+                WriteToConsole("Write to location: " + output_directory_path + fileName);
 
                 yield return new WaitForSeconds(0.05f);
                 writer.Close();
@@ -427,7 +427,6 @@ public class MainCompilerGenerateFenratoKuidListings : MonoBehaviour
             string fileName_combined = "all_kuids_combined.txt";
 
             WriteToConsole("Writing all kuids to file " + fileName_combined);
-            string outputPath = fileName_combined;
 
             m_exportAllTXTOuput = string.Empty;
             for (int k = 0; k < m_globalKuidListing.Count; k++)
@@ -473,10 +472,10 @@ public class MainCompilerGenerateFenratoKuidListings : MonoBehaviour
 
 
 
-            StreamWriter writer_combined = new StreamWriter(output_directory_path + outputPath);
+            StreamWriter writer_combined = new StreamWriter(output_directory_path + fileName_combined);
             writer_combined.Write(m_exportAllTXTOuput);
 
-            WriteToConsole("Write to location: " + output_directory_path + outputPath);
+            WriteToConsole("Write to location: " + output_directory_path + fileName_combined);
 
             yield return new WaitForSeconds(0.05f);
             writer_combined.Close();

@@ -98,16 +98,16 @@ public class MainCompilerGenerateNewBuildScripts : MonoBehaviour
 			m_directoryStr = m_directorySource.text;
 			// Counts backslashes, e.g. "C:\a\b\" gives 3; with more than one, a trailing backslash is
 			// dropped, so "C:\a\b\" becomes "C:\a\b" and "C:\a\b" stays as it is.
-			int m_directoryStrCount = m_directoryStr.Split('\\').Length - 1;
-			if(m_directoryStrCount > 1 && m_directoryStr.EndsWith("\\"))
+			int directoryStrCount = m_directoryStr.Split('\\').Length - 1;
+			if(directoryStrCount > 1 && m_directoryStr.EndsWith("\\"))
 			{
 				int dirLastIndex = m_directoryStr.LastIndexOf("\\");
 				m_directoryStr = m_directoryStr.Substring(0, dirLastIndex );
 			}
 
 			m_directoryContentStr = m_directoryContent.text;
-			int m_directoryContentStrCount = m_directoryContentStr.Split('\\').Length - 1;
-			if(m_directoryContentStrCount > 1 && m_directoryContentStr.EndsWith("\\"))
+			int directoryContentStrCount = m_directoryContentStr.Split('\\').Length - 1;
+			if(directoryContentStrCount > 1 && m_directoryContentStr.EndsWith("\\"))
 			{
 				int dirLastIndex = m_directoryContentStr.LastIndexOf("\\");
 				m_directoryContentStr = m_directoryContentStr.Substring(0, dirLastIndex );
@@ -117,12 +117,12 @@ public class MainCompilerGenerateNewBuildScripts : MonoBehaviour
 			// "C:\a\b\output\" and "C:\a\b\" gives "C:\a\b\output\".
 			m_outputDir = m_directorySource.text;
 
-			string t = "\\output\\";
+			string outputStr = "\\output\\";
 			if(m_outputDir.EndsWith("\\"))
 			{
-				t = "output\\";
+				outputStr = "output\\";
 			}
-			m_outputDir += t;
+			m_outputDir += outputStr;
 
 			if(Directory.Exists(m_directoryStr) && !Directory.Exists(m_outputDir))
 			{
@@ -371,10 +371,10 @@ public class MainCompilerGenerateNewBuildScripts : MonoBehaviour
 		{
 			WriteToConsole("DIR: " + dir);
 
-			foreach (string filename in System.IO.Directory.GetDirectories(dir))
+			foreach (string subDir in System.IO.Directory.GetDirectories(dir))
 			{
-				int lastIndex = filename.LastIndexOf(Path.DirectorySeparatorChar);
-				string dirName = filename.Substring (lastIndex+1, filename.Length - (lastIndex+1));
+				int lastIndex = subDir.LastIndexOf(Path.DirectorySeparatorChar);
+				string dirName = subDir.Substring (lastIndex+1, subDir.Length - (lastIndex+1));
 
 				// Like the export list, this field is cleared when a run starts.
 				m_installTaneDeluxeTXTOuput += "async installfrompath -original -keyword \"$(dir:builtin)/../../../../../../../../../included-content/"+dirName+"\"\n";

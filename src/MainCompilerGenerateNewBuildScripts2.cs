@@ -91,10 +91,10 @@ public class MainCompilerGenerateNewBuildScripts2 : MonoBehaviour
 		if (m_compiling == false)
 		{
 			m_directoryStr = m_directorySource.text;
-			int m_directoryStrCount = m_directoryStr.Split('\\').Length - 1;
+			int directoryStrCount = m_directoryStr.Split('\\').Length - 1;
 			// Same trimming rule as the first variant: with more than one backslash a trailing
 			// backslash is dropped.
-			if(m_directoryStrCount > 1 && m_directoryStr.EndsWith("\\"))
+			if(directoryStrCount > 1 && m_directoryStr.EndsWith("\\"))
 			{
 				int dirLastIndex = m_directoryStr.LastIndexOf("\\");
 				m_directoryStr = m_directoryStr.Substring(0, dirLastIndex );
@@ -103,12 +103,12 @@ public class MainCompilerGenerateNewBuildScripts2 : MonoBehaviour
 			// Output folder comes from the untrimmed label text.
 			m_outputDir = m_directorySource.text;
 
-			string t = "\\output\\";
+			string outputStr = "\\output\\";
 			if(m_outputDir.EndsWith("\\"))
 			{
-				t = "output\\";
+				outputStr = "output\\";
 			}
-			m_outputDir += t;
+			m_outputDir += outputStr;
 
 			if(Directory.Exists(m_directoryStr) && !Directory.Exists(m_outputDir))
 			{
@@ -224,16 +224,14 @@ public class MainCompilerGenerateNewBuildScripts2 : MonoBehaviour
 						} 
 						else 
 						{
-							string temp = line;
-
 							// Any line containing " 44", "\"44", "/44" or "-44" is commented out,
 							// matching anywhere in the line, not just at the start.
-							if (temp.ToLower().Contains(" 44") || temp.ToLower().Contains("\"44") || temp.ToLower().Contains("/44") || temp.ToLower().Contains("-44"))
+							if (line.ToLower().Contains(" 44") || line.ToLower().Contains("\"44") || line.ToLower().Contains("/44") || line.ToLower().Contains("-44"))
 							{
-								temp = "REM " + temp;
+								line = "REM " + line;
 							}
 
-							output += temp;
+							output += line;
 							output += "\n";
 						}
 

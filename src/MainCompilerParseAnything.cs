@@ -189,8 +189,6 @@ public class MainCompilerParseAnything : MonoBehaviour
 				if(m_debug)
 					print("parsing filename: " + filename);
 
-				string kuid		= string.Empty;
-
 				AssetContainer asset		= new AssetContainer();
 
 				// EndsWith, so a backup such as "a.txt.bak" or a file in a folder named "x.txt" is
@@ -216,9 +214,8 @@ public class MainCompilerParseAnything : MonoBehaviour
 
 						WriteToConsole("ReadLine: " + line);
 
-						bool processing		= false;
+						bool endOfLine		= false;
 						bool isKuid			= false;
-						bool isEmail		= false;
 						string kuidStr		= string.Empty;
 						int index			= 0;
 						int length			= line.Length;
@@ -227,13 +224,13 @@ public class MainCompilerParseAnything : MonoBehaviour
 						// Sets writeLine when the line holds "contact-email" anywhere, or an "@"
 						// together with ".com" or ".net"; the whole line then becomes the e-mail
 						// value.
-						while(!processing && line.Length > 0)
+						while(!endOfLine && line.Length > 0)
 						{
 							string c		= line[index].ToString().ToLower();
 
 							index++;
 							if(index >= length)
-								processing	= true;
+								endOfLine	= true;
 
 							//email
 							if((c == "@") && (line.Contains(".com") || line.Contains(".net")) || line.Contains("contact-email"))
@@ -243,14 +240,14 @@ public class MainCompilerParseAnything : MonoBehaviour
 						}
 
 						index		= 0;
-						processing	= false;
+						endOfLine	= false;
 
 						string kuidCheck	= "kuid ";
 						// The Contains test runs first so Substring is only reached when the line
 						// is at least as long as the prefix.
 						if(line.Contains(kuidCheck) && line.Substring(0, kuidCheck.Length) == kuidCheck)
 						{
-							while(!processing && line.Length > 0)
+							while(!endOfLine && line.Length > 0)
 							{
 								string c		= line[index].ToString().ToLower();
 
@@ -276,7 +273,7 @@ public class MainCompilerParseAnything : MonoBehaviour
 
 								index++;
 								if(index >= length)
-									processing	= true;
+									endOfLine	= true;
 							}
 						}
 
