@@ -169,16 +169,16 @@ public class MainCompilerCreateTextures : MonoBehaviour
 					if ( filename.ToLower().Contains("pit_dirt.texture") ) {
 						System.IO.BinaryReader br = new System.IO.BinaryReader(System.IO.File.Open(filename, System.IO.FileMode.Open));
 					
-						int p = 0;
+						int position = 0;
 						// The cast to int limits the read loop to files below 2 GB.
-						int l = (int)br.BaseStream.Length;
+						int length = (int)br.BaseStream.Length;
 				
-						while (p < l) {
+						while (position < length) {
 					 
 							if (m_debug)
 								print("line: " + br.ReadByte());
 						
-							p++;
+							position++;
 							yield return null;
 						}
 						br.Close ();
